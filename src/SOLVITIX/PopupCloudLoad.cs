@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace SOLVITIX
+{
+	public class PopupCloudLoad : Popup
+	{
+		public void ClickOK()
+		{
+			ClickBack();
+		}
+	}
+}

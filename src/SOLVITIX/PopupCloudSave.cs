@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace SOLVITIX
+{
+	public class PopupCloudSave : Popup
+	{
+		public void ClickOK()
+		{
+			ClickBack();
+		}
+	}
+}
