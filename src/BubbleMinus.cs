@@ -36,7 +36,7 @@ public class BubbleMinus : Bubble
 
         SkillManager.Instance.IncreaseSkillGage(eBubbleType);
 
-        if (_PopType == BubblePopType.BubblePop)
+        if (_PopType == BubblePopType.Pop)
         {
             PlayerManager.Instance.AddPlusMinusCount(-3);
         }

@@ -49,7 +49,7 @@ public class BubbleOctopus : Bubble
 
         Destroy(myCollider);
 
-        if (_PopType == BubblePopType.BubblePop || _PopType == BubblePopType.Skill)
+        if (_PopType == BubblePopType.Pop || _PopType == BubblePopType.Skill)
         {
             if (SkillManager.Instance.GetSkillCode() != 11111)
             {

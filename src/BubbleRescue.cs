@@ -64,7 +64,7 @@ public class BubbleRescue : Bubble
         if (GetRescuePopCount() == 0)
             PlaySoundRescuePop();
 
-        if (_PopType == BubblePopType.BubblePop)
+        if (_PopType == BubblePopType.Pop)
         {
             AddRescuePopCount();
         }

@@ -3,7 +3,6 @@ using UnityEngine.SceneManagement;
 using UnityEngine;
 using UnityEngine.UI;
 using SOLVITIX;
-using Stores;
 using UnityEngine.Analytics;
 
 public class ButtonManager : MonoBehaviour

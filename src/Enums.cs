@@ -121,6 +121,8 @@ public enum BubbleType
     MinusPurple = 94,
     MinusMax = 95,
     Max = 96,
+    LockKey = 100,
+    LockKeyEndRed = 101,
 }
 
 public enum ComboType

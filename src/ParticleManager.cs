@@ -57,20 +57,20 @@ public class ParticleManager : MonoBehaviour
     public void Init()
     {
         //연출
-        objSkillReady[(int)SkillManager.SkillColor.red] = (GameObject)Resources.Load("particle/ef_skill_ready_red");
-        objSkillReady[(int)SkillManager.SkillColor.yellow] = (GameObject)Resources.Load("particle/ef_skill_ready_yellow");
-        objSkillReady[(int)SkillManager.SkillColor.green] = (GameObject)Resources.Load("particle/ef_skill_ready_green");
-        objSkillReady[(int)SkillManager.SkillColor.blue] = (GameObject)Resources.Load("particle/ef_skill_ready_blue");
+        objSkillReady[(int)SkillManager.SkillColor.Red] = (GameObject)Resources.Load("particle/ef_skill_ready_red");
+        objSkillReady[(int)SkillManager.SkillColor.Yellow] = (GameObject)Resources.Load("particle/ef_skill_ready_yellow");
+        objSkillReady[(int)SkillManager.SkillColor.Green] = (GameObject)Resources.Load("particle/ef_skill_ready_green");
+        objSkillReady[(int)SkillManager.SkillColor.Blue] = (GameObject)Resources.Load("particle/ef_skill_ready_blue");
 
-        objSkillUse[(int)SkillManager.SkillColor.red] = (GameObject)Resources.Load("particle/ef_skill_cannon_red");
-        objSkillUse[(int)SkillManager.SkillColor.yellow] = (GameObject)Resources.Load("particle/ef_skill_cannon_yellow");
-        objSkillUse[(int)SkillManager.SkillColor.green] = (GameObject)Resources.Load("particle/ef_skill_cannon_green");
-        objSkillUse[(int)SkillManager.SkillColor.blue] = (GameObject)Resources.Load("particle/ef_skill_cannon_blue");
+        objSkillUse[(int)SkillManager.SkillColor.Red] = (GameObject)Resources.Load("particle/ef_skill_cannon_red");
+        objSkillUse[(int)SkillManager.SkillColor.Yellow] = (GameObject)Resources.Load("particle/ef_skill_cannon_yellow");
+        objSkillUse[(int)SkillManager.SkillColor.Green] = (GameObject)Resources.Load("particle/ef_skill_cannon_green");
+        objSkillUse[(int)SkillManager.SkillColor.Blue] = (GameObject)Resources.Load("particle/ef_skill_cannon_blue");
 
-        objClearParticle[(int)SkillManager.SkillColor.red] = (GameObject)Resources.Load("particle/ef_clear_red");
-        objClearParticle[(int)SkillManager.SkillColor.yellow] = (GameObject)Resources.Load("particle/ef_clear_yellow");
-        objClearParticle[(int)SkillManager.SkillColor.green] = (GameObject)Resources.Load("particle/ef_clear_green");
-        objClearParticle[(int)SkillManager.SkillColor.blue] = (GameObject)Resources.Load("particle/ef_clear_blue");
+        objClearParticle[(int)SkillManager.SkillColor.Red] = (GameObject)Resources.Load("particle/ef_clear_red");
+        objClearParticle[(int)SkillManager.SkillColor.Yellow] = (GameObject)Resources.Load("particle/ef_clear_yellow");
+        objClearParticle[(int)SkillManager.SkillColor.Green] = (GameObject)Resources.Load("particle/ef_clear_green");
+        objClearParticle[(int)SkillManager.SkillColor.Blue] = (GameObject)Resources.Load("particle/ef_clear_blue");
 
         //버블 터질 때 뜨는 별 이펙트(벽돌)
         objParticleMap = GameObject.Find("-Particle_Map");

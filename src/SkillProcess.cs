@@ -162,7 +162,7 @@ public class SkillProcess : MonoBehaviour
         StartCoroutine(SkillEffectCoroutine(_vPosition, _objSkillEffect, _TransformParent, _fDelay));
     }
 
-    public void SkillEffectWhale(Vector3 _vPosition, Transform _TransformParent, float _fDelay)
+    public void SkillEffectWhale(Vector3 _vPosition, Transform _TransformParent, float _fDelay = 0f)
     {
         StartCoroutine(SkillEffectCoroutine2(_vPosition, objSkillWhalePop, _TransformParent, _fDelay));
     }
@@ -196,12 +196,12 @@ public class SkillProcess : MonoBehaviour
         Destroy(objSkill_.gameObject);
     }
 
-    public void ItemUseEffect00(Vector3 _vPosition, Transform _TransformParent, float _fDelay)
+    public void ItemUseEffect00(Vector3 _vPosition, Transform _TransformParent, float _fDelay = 0f)
     {
         StartCoroutine(SkillEffectCoroutine2(_vPosition, objItemUse00, _TransformParent, _fDelay));
     }
 
-    public void ItemUseEffect01(Vector3 _vPosition, Transform _TransformParent, float _fDelay)
+    public void ItemUseEffect01(Vector3 _vPosition, Transform _TransformParent, float _fDelay = 0f)
     {
         StartCoroutine(SkillEffectCoroutine2(_vPosition, objItemUse01, _TransformParent, _fDelay));
     }

@@ -79,7 +79,7 @@ public class StageCanvas : MonoBehaviour
             }
         }
 
-        if (DailyAds.SAVE_DATA.currentAds >= (int)DailyAds.ADS_TYPE.MAX)
+        if (DailyAds.SAVE_DATA.currentAds >= 10)
         {
             objCloseNew.SetActive(false);
         }

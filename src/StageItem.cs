@@ -25,7 +25,7 @@ public class StageItem : MonoBehaviour
         objStageNumber.Set(nStageNumber);
         for(int i = 0; i < _nStar; i++)
         {
-            if (i >= (int)Stage.eStar.MAX)
+            if (i >= (int)StarNum.Max)
                 break;
             if (i < 0)
                 break;

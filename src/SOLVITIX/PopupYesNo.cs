@@ -16,7 +16,7 @@ namespace SOLVITIX
             mOnYes = null;
         }
 
-        public void Show(RectTransform _parent, bool _clickYesHide, string _title, string _msg, System.Action _onYes, System.Action _onNo)
+        public void Show(RectTransform _parent, bool _clickYesHide, string _title, string _msg, System.Action _onYes, System.Action _onNo = null)
         {
             base.Show(_parent, _onNo);
             mIsClickYesHide = _clickYesHide;
