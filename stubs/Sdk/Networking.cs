@@ -1,0 +1,130 @@
+// Stands in for UnityEngine.Networking.UnityWebRequest and UnityEngine.WWW: a real HTTP GET (System.Net.Http) or a file read; env WHALE_HOSTS maps host names to local addresses.
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace UnityEngine.Networking
+{
+    // One fetch: a file read (file://) at once, or an HTTP GET on a worker task.
+    internal class WebFetch
+    {
+        private static readonly HttpClient s_Client = new HttpClient(new HttpClientHandler { UseProxy = false }) { Timeout = TimeSpan.FromSeconds(30) };
+        internal readonly Task task;
+        public long nCode;
+        public byte[] data;
+        public string szError;
+
+        public WebFetch(string szUrl)
+        {
+            if (szUrl.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
+            {
+                string szPath = szUrl.Substring(7).TrimStart('/');
+                if (!(szPath.Length > 1 && szPath[1] == ':')) szPath = "/" + szPath;
+                if (File.Exists(szPath)) data = File.ReadAllBytes(szPath);
+                else szError = "Cannot open file " + szPath;
+                task = Task.CompletedTask;
+                return;
+            }
+            task = Fetch(MapUrl(szUrl));
+        }
+
+        public bool bDone { get { return task.IsCompleted; } }
+
+        private async Task Fetch(string szUrl)
+        {
+            try
+            {
+                using (HttpResponseMessage res = await s_Client.GetAsync(szUrl).ConfigureAwait(false))
+                {
+                    nCode = (long)res.StatusCode;
+                    data = await res.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                    if (nCode >= 400) szError = "HTTP/1.1 " + nCode + " " + res.ReasonPhrase;
+                }
+            }
+            catch (Exception e)
+            {
+                szError = e is TaskCanceledException ? "Request timeout" : "Cannot connect to destination host";
+            }
+        }
+
+        // WHALE_HOSTS="docs.google.com=127.0.0.1:8765,other.host=127.0.0.1:9000": a mapped host is asked over plain http at that address.
+        public static string MapUrl(string szUrl)
+        {
+            string szHosts = Environment.GetEnvironmentVariable("WHALE_HOSTS");
+            Uri uri;
+            if (string.IsNullOrEmpty(szHosts) || !Uri.TryCreate(szUrl, UriKind.Absolute, out uri)) return szUrl;
+            foreach (string szPair in szHosts.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] kv = szPair.Split('=');
+                if (kv.Length != 2 || !string.Equals(kv[0].Trim(), uri.Host, StringComparison.OrdinalIgnoreCase)) continue;
+                return "http://" + kv[1].Trim() + uri.PathAndQuery;
+            }
+            return szUrl;
+        }
+    }
+
+    // Marked done (through the engine's internal setters) when the fetch ends; a coroutine waits on it.
+    public class UnityWebRequestAsyncOperation : AsyncOperation
+    {
+        internal UnityWebRequestAsyncOperation(WebFetch fetch)
+        {
+            fetch.task.ContinueWith(t => { progress = 1f; isDone = true; }, TaskContinuationOptions.ExecuteSynchronously);
+        }
+    }
+
+    public class DownloadHandler
+    {
+        internal WebFetch fetch;
+        public byte[] data { get { return fetch == null || !fetch.bDone ? null : fetch.data; } }
+        public string text { get { byte[] b = data; return b == null ? null : Encoding.UTF8.GetString(b); } }
+    }
+
+    public class UnityWebRequest : IDisposable
+    {
+        public const string kHttpVerbGET = "GET";
+        private WebFetch fetch;
+        public string url { get; set; }
+        public string method { get; set; }
+        public DownloadHandler downloadHandler { get; set; }
+
+        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; downloadHandler = new DownloadHandler(); }
+
+        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET); }
+
+        public AsyncOperation Send()
+        {
+            fetch = new WebFetch(url);
+            downloadHandler.fetch = fetch;
+            return new UnityWebRequestAsyncOperation(fetch);
+        }
+
+        public bool isDone { get { return fetch != null && fetch.bDone; } }
+        public long responseCode { get { return isDone ? fetch.nCode : 0; } }
+        public string error { get { return isDone ? fetch.szError : null; } }
+        public void Dispose() { }
+    }
+}
+
+namespace UnityEngine
+{
+    public class WWW : CustomYieldInstruction, IDisposable
+    {
+        private readonly Networking.WebFetch www;
+
+        public WWW(string url) { www = new Networking.WebFetch(url); }
+        public override bool keepWaiting { get { return !www.bDone; } }
+        public bool isDone { get { return www.bDone; } }
+
+        public string error { get { return isDone ? www.szError : null; } }
+
+        public AudioClip GetAudioClip()
+        {
+            if (!isDone || www.szError != null || www.data == null || www.data.Length == 0) return null;
+            return new AudioClip();
+        }
+
+        public void Dispose() { }
+    }
+}

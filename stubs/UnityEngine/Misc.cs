@@ -1,0 +1,257 @@
+// Stands in for Unity's Application, Screen, SystemInfo, PlayerPrefs, Debug, Resources, attributes and enums.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine;
+
+public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+public enum SystemLanguage
+{
+    Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish,
+    French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian,
+    Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian,
+    Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
+}
+public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Menu = 319, Mouse0 = 323 }
+
+[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t, Type t2 = null) { } }
+[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class PropertyAttribute : Attribute { }
+public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string s) { } }
+public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string s) { } }
+public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute(float f = 8) { } }
+public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float lo, float hi) { } }
+public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute(int lo = 3, int hi = 3) { } }
+
+public static class Application
+{
+    static string szEnv, szPath;
+    public static RuntimePlatform platform => RuntimePlatform.Android;
+    public static SystemLanguage systemLanguage =>
+        Enum.TryParse(Environment.GetEnvironmentVariable("WHALE_LANGUAGE"), true, out SystemLanguage l) ? l : SystemLanguage.English;
+    public static bool isPlaying => true;
+    public static bool isEditor => false;
+    public static int targetFrameRate { get; set; } = -1;
+    public static bool runInBackground { get; set; }
+    public static string identifier => "com.example.whaleshooter";
+    public static string productName => "Whale Shooter";
+    public static string version => "1.0.0";
+    public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
+    public static string persistentDataPath
+    {
+        get
+        {
+            string s = Environment.GetEnvironmentVariable("WHALE_DATA_PATH");
+            if (szPath == null || s != szEnv)
+            {
+                szEnv = s;
+                szPath = Path.GetFullPath(string.IsNullOrEmpty(s) ? "save" : s);
+                Directory.CreateDirectory(szPath);
+            }
+            return szPath;
+        }
+    }
+    public static void OpenURL(string s) => Engine.Calls.Add("Application.OpenURL " + s);
+    public static void Quit() { Engine.bQuit = true; Engine.Calls.Add("Application.Quit"); }
+}
+
+public static class Screen
+{
+    public static int width => 720;
+    public static int height => 1280;
+    public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+}
+public static class SleepTimeout { public const int NeverSleep = -1, SystemSetting = -2; }
+public static class SystemInfo
+{
+    public static string deviceModel => "WhaleHost";
+    public static string operatingSystem => "Android OS 10 / API-29 (stand-in)";
+    public static string deviceUniqueIdentifier => "00000000000000000000000000000000";
+}
+
+public static class Debug
+{
+    static readonly bool bLog = (Environment.GetEnvironmentVariable("WHALE_DEBUG") ?? "0") != "0";
+    public static bool isDebugBuild => false;
+    public static void Log(object o) { if (bLog) Console.Error.WriteLine(o); }
+    public static void Log(object o, Object ctx) => Log(o);
+    public static void LogFormat(string f, params object[] a) => Log(string.Format(f, a));
+    public static void LogWarning(object o) => Log(o);
+    public static void LogWarning(object o, Object ctx) => Log(o);
+    public static void LogError(object o) => Console.Error.WriteLine("Error: " + o);
+    public static void LogError(object o, Object ctx) => LogError(o);
+    public static void LogErrorFormat(string f, params object[] a) => LogError(string.Format(f, a));
+    public static void LogException(Exception e) => LogError(e);
+    public static void Assert(bool b, object o = null) { if (!b) LogError("Assertion failed " + o); }
+}
+
+// A JSON file playerprefs.json under Application.persistentDataPath, read at first use, written on every Set.
+public static class PlayerPrefs
+{
+    internal class Store
+    {
+        public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
+        public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
+        public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
+    }
+    internal static string szPath;
+    static Store st;
+    static Store S
+    {
+        get
+        {
+            string p = Path.Combine(Application.persistentDataPath, "playerprefs.json");
+            if (p != szPath) { szPath = p; st = File.Exists(p) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(p)) : new Store(); }
+            return st;
+        }
+    }
+    static void Put<T>(Dictionary<string, T> d, string k, T v)
+    {
+        var s = S;
+        s.ints.Remove(k); s.floats.Remove(k); s.strings.Remove(k);
+        d[k] = v;
+        Save();
+    }
+    public static int GetInt(string k, int d = 0) => S.ints.TryGetValue(k, out var v) ? v : d;
+    public static float GetFloat(string k, float d = 0) => S.floats.TryGetValue(k, out var v) ? v : d;
+    public static string GetString(string k, string d = "") => S.strings.TryGetValue(k, out var v) ? v : d;
+    public static void SetInt(string k, int v) => Put(S.ints, k, v);
+    public static void SetFloat(string k, float v) => Put(S.floats, k, v);
+    public static void SetString(string k, string v) => Put(S.strings, k, v ?? "");
+    public static bool HasKey(string k) => S.ints.ContainsKey(k) || S.floats.ContainsKey(k) || S.strings.ContainsKey(k);
+    public static void DeleteKey(string k) { var s = S; s.ints.Remove(k); s.floats.Remove(k); s.strings.Remove(k); Save(); }
+    public static void DeleteAll() { st = new Store(); Save(); }
+    public static void Save() { var s = S; File.WriteAllText(szPath, JsonSerializer.Serialize(s, new JsonSerializerOptions { WriteIndented = true })); }
+}
+
+// Loads from Engine.ResourcesRoot: <path>.prefab descriptions as prefab templates, text files as TextAssets,
+// blank assets for asset types, and blank placeholder objects for art with no file.
+public static class Resources
+{
+    internal static Dictionary<string, Object> dCache = new();
+    static Dictionary<string, Type> dTypes = new();
+    static readonly string[] aExt = { "", ".txt", ".csv", ".xml", ".json", ".bytes" };
+
+    public static Object Load(string path) => Load(path, null);
+    public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
+    public static Object Load(string path, Type t)
+    {
+        string key = path + "|" + t;
+        if (!dCache.TryGetValue(key, out var o) || !o)
+        {
+            o = Make(path, t);
+            if (o == null) return null;
+            dCache[key] = o;
+        }
+        return t != null && typeof(Component).IsAssignableFrom(t) ? ((GameObject)o).GetComponent(t) : o;
+    }
+    static Object Make(string path, Type t)
+    {
+        bool bGo = t == null || t == typeof(Object) || t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
+        string f;
+        if (bGo && (f = FindFile(path + ".prefab")) != null) return Prefab(path, f);
+        if ((t == null || t == typeof(Object) || t == typeof(TextAsset)) && (f = aExt.Select(e => FindFile(path + e)).FirstOrDefault(x => x != null)) != null)
+            return new TextAsset(File.ReadAllText(f)) { name = Path.GetFileNameWithoutExtension(f), aBytes = File.ReadAllBytes(f) };
+        if (bGo) return new GameObject(Name(path), false) { bTemplate = true, bHolder = true };
+        if (t != typeof(TextAsset) && typeof(Object).IsAssignableFrom(t) && !t.IsAbstract) return Engine.Blank(t, Name(path));
+        return null;
+    }
+    public static void UnloadAsset(Object o) { foreach (var k in dCache.Where(kv => ReferenceEquals(kv.Value, o)).Select(kv => kv.Key).ToList()) dCache.Remove(k); }
+    public static AsyncOperation UnloadUnusedAssets() { var op = new AsyncOperation(); op.Finish(); return op; }
+
+    static string Name(string path) => path.Substring(path.LastIndexOf('/') + 1);
+    static string FindFile(string rel)
+    {
+        string p = Path.Combine(Engine.ResourcesRoot, rel);
+        if (File.Exists(p)) return p;
+        string cur = Engine.ResourcesRoot;
+        foreach (var s in rel.Split('/'))
+        {
+            if (!Directory.Exists(cur)) return null;
+            cur = Directory.EnumerateFileSystemEntries(cur).FirstOrDefault(e => string.Equals(Path.GetFileName(e), s, StringComparison.OrdinalIgnoreCase));
+            if (cur == null) return null;
+        }
+        return File.Exists(cur) ? cur : null;
+    }
+    static GameObject Prefab(string path, string file)
+    {
+        var go = new GameObject(Name(path), false) { bTemplate = true };
+        var aSizes = new List<(string, int)>();
+        foreach (var raw in File.ReadAllLines(file))
+        {
+            string s = raw.Split('#')[0].Trim();
+            if (s == "") continue;
+            string[] a = s.Split((char[])null, 2, StringSplitOptions.RemoveEmptyEntries);
+            string arg = a.Length > 1 ? a[1].Trim() : "";
+            switch (a[0])
+            {
+                case "component":
+                    var t = FindType(arg);
+                    if (t == null) Debug.LogError(file + ": no component type " + arg); else go.AddComponent(t);
+                    break;
+                case "tag": go.tag = arg; break;
+                case "size":
+                    var b = arg.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                    aSizes.Add((b[0], int.Parse(b[1])));
+                    break;
+                case "child":
+                    Transform tr = go.transform;
+                    foreach (var n in arg.Split('/')) tr = tr.Find(n) ?? Engine.NewChild(n, tr, false);
+                    break;
+                default: Debug.LogError(file + ": unknown line " + s); break;
+            }
+        }
+        foreach (var (f, n) in aSizes)
+        {
+            var l = go.aComps.Where(c => Engine.Fields(c.GetType()).Any(x => x.Name == f)).ToList();
+            if (l.Count == 0) Debug.LogError(file + ": no field " + f);
+            foreach (var c in l) Engine.AddSizes(c, (f, n));
+        }
+        return go;
+    }
+    internal static Type FindType(string s)
+    {
+        if (dTypes.TryGetValue(s, out var t)) return t;
+        string szStubs = typeof(Object).Assembly.GetName().Name;
+        foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
+        {
+            if (asm != typeof(Object).Assembly && !asm.GetReferencedAssemblies().Any(n => n.Name == szStubs)) continue;
+            Type[] a;
+            try { a = asm.GetTypes(); } catch (ReflectionTypeLoadException e) { a = e.Types.Where(x => x != null).ToArray(); }
+            t = a.FirstOrDefault(x => (x.FullName == s || x.Name == s) && typeof(Component).IsAssignableFrom(x));
+            if (t != null) return dTypes[s] = t;
+        }
+        return null;
+    }
+}
+
+public class TextAsset : Object
+{
+    internal byte[] aBytes;
+    public string text { get; }
+    public byte[] bytes => aBytes ?? System.Text.Encoding.UTF8.GetBytes(text);
+    public TextAsset() : this("") { }
+    public TextAsset(string s) => text = s;
+    public override string ToString() => text;
+}
+public class Texture : Object { public int width = 100, height = 100; }
+public class Texture2D : Texture { }
+public class Material : Object { }
+public class Sprite : Object
+{
+    public Texture2D texture;
+    public Rect rect => new Rect(0, 0, 100, 100);
+}
+public class Font : Object
+{
+    public static Font CreateDynamicFontFromOSFont(string s, int n) => new Font { name = s };
+    public static string[] GetOSInstalledFontNames() => new[] { "Arial", "Noto Sans" };
+}
