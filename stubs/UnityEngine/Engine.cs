@@ -252,35 +252,37 @@ public static class Engine
                     object v = f.GetValue(c);
                     if (v == null) f.SetValue(c, v = Make(f.FieldType, f.Name, c));
                     if (v is IList l && (f.FieldType.IsArray || IsList(f.FieldType)))
-                        for (int i = 0; i < l.Count; i++) if (l[i] == null) l[i] = Make(Elem(f.FieldType), f.Name + i, c);
+                        for (int i = 0; i < l.Count; i++) if (l[i] == null) l[i] = Make(Elem(f.FieldType), f.Name + i, c, true);
                 }
                 catch (Exception ex) { Report(ex); }
             }
         }
         finally { nFillDepth--; }
     }
-    static object Make(Type t, string szName, Component owner)
+    static object Make(Type t, string szName, Component owner, bool bElem = false)
     {
         if (t == typeof(string)) return "";
         if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
         if (IsList(t)) return Activator.CreateInstance(t);
-        if (t == typeof(GameObject)) return NewChild(szName, owner.transform, false).go;
+        if (t == typeof(GameObject)) return Blank(szName, owner).go;
         if (typeof(Component).IsAssignableFrom(t))
         {
             if (t.IsAbstract || t == typeof(MonoBehaviour) || t == typeof(Behaviour) || t == typeof(Component)) return null;
-            if (typeof(Transform).IsAssignableFrom(t)) return NewChild(szName, owner.transform, false);
-            if (t.Assembly != Stubs)
+            if (typeof(Transform).IsAssignableFrom(t)) return Blank(szName, owner);
+            if (t.Assembly != Stubs && !bElem)
             {
-                var f = FindAll(t, true, owner.transform.root.go.sd ?? sdDdol).FirstOrDefault(x => x != owner);
+                var f = FindAll(t, true, owner.transform.root.go.sd ?? sdDdol).FirstOrDefault(x => x != owner && !x.go.bBlank);
                 if (f != null) return f;
             }
-            return NewChild(szName, owner.transform, false).go.AddComponent(t);
+            return Blank(szName, owner).go.AddComponent(t);
         }
         if (typeof(Object).IsAssignableFrom(t)) return t.IsAbstract ? null : Blank(t, szName);
         if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && t.GetConstructor(Type.EmptyTypes) != null)
             return Activator.CreateInstance(t);
         return null;
     }
+    // a blank child made for an owner's field (an array element is one of its own): it stands for the prefab's part, so no other field takes it
+    static Transform Blank(string szName, Component owner) { var t = owner.transform.aKids.FirstOrDefault(k => k.go.name == szName && !k.go.bBlank) ?? NewChild(szName, owner.transform, false); t.go.bBlank = true; return t; }
     internal static Object Blank(Type t, string szName) { var o = (Object)Activator.CreateInstance(t, true); o.name = szName; return o; }
 
     // ---- Instantiate
@@ -310,7 +312,7 @@ public static class Engine
     }
     static GameObject CloneTree(GameObject s, Dictionary<object, object> map, bool bFill)
     {
-        var g = new GameObject(s.name, false) { tag = s.tag, bActive = s.bActive, bHolder = s.bHolder, layer = s.layer };
+        var g = new GameObject(s.name, false) { tag = s.tag, bActive = s.bActive, bHolder = s.bHolder, bBlank = s.bBlank, layer = s.layer };
         map[s] = g; map[s.transform] = g.transform;
         g.transform.CopyFrom(s.transform);
         foreach (var c in s.aComps.Skip(1).Where(x => !x.bDead))

@@ -185,6 +185,7 @@ public static class Resources
     {
         var go = new GameObject(Name(path), false) { bTemplate = true };
         var aSizes = new List<(string, int)>();
+        var aFields = new List<(string, Transform, Type[])>();
         foreach (var raw in File.ReadAllLines(file))
         {
             string s = raw.Split('#')[0].Trim();
@@ -203,17 +204,40 @@ public static class Resources
                     aSizes.Add((b[0], int.Parse(b[1])));
                     break;
                 case "child":
+                case "field": // field <name> <childpath>|@<prefab> [components]: the field gets that child (carrying the components) or prefab
+                    var w = arg.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+                    string szPath = w[a[0] == "child" ? 0 : 1];
                     Transform tr = go.transform;
-                    foreach (var n in arg.Split('/')) tr = tr.Find(n) ?? Engine.NewChild(n, tr, false);
+                    if (szPath[0] == '@') tr = ((GameObject)Load(szPath.Substring(1))).transform;
+                    else foreach (var n in szPath.Split('/')) tr = tr.Find(n) ?? Engine.NewChild(n, tr, false);
+                    if (a[0] == "field") aFields.Add((w[0], tr, w.Skip(2).Select(FindType).ToArray()));
                     break;
                 default: Debug.LogError(file + ": unknown line " + s); break;
             }
         }
+        foreach (var (f, tr, ct) in aFields)
+        {
+            foreach (var t in ct) tr.gameObject.AddComponent(t);
+            foreach (var c in go.GetComponentsInChildren<Component>(true))
+                foreach (var fi in Engine.Fields(c.GetType()).Where(x => x.Name == f))
+                    fi.SetValue(c, fi.FieldType == typeof(GameObject) ? tr.gameObject : tr.gameObject.GetComponent(fi.FieldType) ?? tr.gameObject.AddComponent(fi.FieldType));
+        }
         foreach (var (f, n) in aSizes)
         {
-            var l = go.aComps.Where(c => Engine.Fields(c.GetType()).Any(x => x.Name == f)).ToList();
+            string[] p = f.Split('.'); // list.field: the field of each element of a list of [Serializable] objects
+            var l = go.GetComponentsInChildren<Component>(true).Where(c => Engine.Fields(c.GetType()).Any(x => x.Name == p[0])).ToList();
             if (l.Count == 0) Debug.LogError(file + ": no field " + f);
-            foreach (var c in l) Engine.AddSizes(c, (f, n));
+            foreach (var c in l)
+            {
+                if (p.Length == 1) { Engine.AddSizes(c, (f, n)); continue; }
+                var li = (System.Collections.IList)Engine.Fields(c.GetType()).First(x => x.Name == p[0]).GetValue(c);
+                for (int i = 0; i < li.Count; i++)
+                {
+                    li[i] ??= Activator.CreateInstance(Engine.Elem(li.GetType()));
+                    var fi = li[i].GetType().GetField(p[1]);
+                    fi.SetValue(li[i], Array.CreateInstance(fi.FieldType.GetElementType(), n));
+                }
+            }
         }
         return go;
     }

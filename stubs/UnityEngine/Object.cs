@@ -99,7 +99,7 @@ public class MonoBehaviour : Behaviour
 public sealed class GameObject : Object
 {
     internal List<Component> aComps = new();
-    internal bool bActive = true, bTemplate, bHolder;
+    internal bool bActive = true, bTemplate, bHolder, bBlank;
     internal SceneData sd;
     public string tag = "Untagged";
     public int layer;
@@ -145,7 +145,7 @@ public sealed class GameObject : Object
     public Component GetComponent(Type t)
     {
         foreach (var c in aComps) if (!c.bDead && t.IsInstanceOfType(c)) return c;
-        if (bHolder && typeof(Component).IsAssignableFrom(t) && t.Assembly == typeof(Object).Assembly && !t.IsAbstract)
+        if ((bHolder || bBlank) && typeof(Component).IsAssignableFrom(t) && t.Assembly == typeof(Object).Assembly && !t.IsAbstract)
             return AddComponent(t);
         return null;
     }
