@@ -1,0 +1,171 @@
+using System;
+using System.IO;
+using System.Text.Json.Nodes;
+using Xunit;
+
+// Jobs 2-8 through the start program: welcome gift, daily bonus, quests, shop, no ads, ads rewards, welcome pack.
+public class MenuJobTests
+{
+    // Each "show" of a run, in order (Shows(out)[0] is the first one).
+    internal static string[] Shows(string szOut)
+    {
+        string[] arr = szOut.Split("> show");
+        return arr[1..];
+    }
+
+    // Changes a saved record between two runs, as another session of the game (or a cleared stage) would have left it.
+    internal static void Edit(Play play, string szKey, Action<JsonObject> edit)
+    {
+        string szFile = Path.Combine(play.szDataPath, "playerprefs.json");
+        JsonNode root = JsonNode.Parse(File.ReadAllText(szFile));
+        JsonObject data = JsonNode.Parse((string)root["strings"][szKey]).AsObject();
+        edit(data);
+        root["strings"][szKey] = data.ToJsonString();
+        File.WriteAllText(szFile, root.ToJsonString());
+    }
+
+    internal static void ClearStage1(Play play)
+    {
+        Edit(play, "stage_save.dat", d => d["save_score"][0] = 1500);
+    }
+
+    [Fact]
+    public void Job02_WelcomeGiftOnFirstMenuVisitOnly()
+    {
+        using (Play play = new Play())
+        {
+            string[] arr = Shows(play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "show", "back", "show"));
+            Assert.Contains("PopupWelcomeGift", arr[0]);
+            Assert.Contains("gold 3500", arr[0]);   // 500 to start with + 3000 from the gift
+            Assert.DoesNotContain("PopupWelcomeGift", arr[1]);
+
+            string szNext = play.Run("wait 3", "show");
+            Assert.DoesNotContain("PopupWelcomeGift", szNext);
+            Assert.Contains("gold 3500", szNext);
+        }
+    }
+
+    [Fact]
+    public void Job03_DailyBonusOncePerDayAfterFirstClear()
+    {
+        using (Play play = new Play())
+        {
+            string szFirst = play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "show");
+            Assert.DoesNotContain("PopupDailyBonus", szFirst);   // no stage cleared yet: the welcome gift instead
+
+            ClearStage1(play);
+            string szDay1 = play.Run("wait 3", "show");
+            Assert.Contains("PopupDailyBonus", szDay1);
+            Assert.Contains("textCount0 \"x500\"", szDay1);
+            Assert.Contains("gold 4000", szDay1);
+
+            string szAgain = play.Run("wait 3", "show");   // the same day: nothing more
+            Assert.DoesNotContain("PopupDailyBonus", szAgain);
+            Assert.Contains("gold 4000", szAgain);
+        }
+    }
+
+    [Fact]
+    public void Job04_QuestClaimedOnlyWhenComplete()
+    {
+        using (Play play = new Play())
+        {
+            string[] arr = Shows(play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "back", "press MenuCanvas.ButtonQuest",
+                "press PopupQuest.ButtonMission", "press ItemQuestMission.ButtonGet", "show"));
+            Assert.Contains("\"Clear 1 stage\"", arr[0]);
+            Assert.Contains("textValue \"0/1\"", arr[0]);
+            Assert.DoesNotContain("PopupQuestReward", arr[0]);   // not complete: nothing to claim
+            Assert.Contains("gold 3500", arr[0]);
+
+            Edit(play, "questmission_save.dat", d => d["value"] = 1);
+            Edit(play, "questdaily_save.dat", d => d["value"][0] = 99);
+            arr = Shows(play.Run("wait 3", "show", "press MenuCanvas.ButtonQuest", "press PopupQuest.ButtonMission",
+                "press ItemQuestMission.ButtonGet", "show", "back", "press PopupQuest.ButtonDaily", "press ItemQuestDaily#0.ButtonGet", "show"));
+            Assert.Contains("objQuestNew", arr[0]);
+            Assert.Contains("PopupQuestReward", arr[1]);
+            Assert.Contains("textCount \"x50\"", arr[1]);
+            Assert.Contains("gold 3550", arr[1]);
+            Assert.Contains("call Analytics.CustomEvent MISSION_COMPLETE IDX=0", arr[1]);
+            Assert.Contains("\"Pop 30 red bubbles\"", arr[1]);   // the next mission
+            Assert.Contains("objComplet", arr[2]);
+            Assert.Contains("call Analytics.CustomEvent DAILY_COMPLETE", arr[2]);
+        }
+    }
+
+    [Fact]
+    public void Job05_ShopSellsThroughBillingAndAds()
+    {
+        using (Play play = new Play())
+        {
+            string[] arr = Shows(play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "back", "press MenuCanvas.ButtonShop", "show",
+                "press ItemShopCoin#1.ClickBuy", "press PopupShop.ButtonItem", "press ItemShopItem#2.ClickBuy",
+                "press ItemShopPackage.ClickBuy", "press PopupShop.ButtonPack2", "show",
+                "press PopupShop.ButtonCoinFree", "press PopupShop.ButtonItemFree", "show", "back", "press UpdaterGold.ButtonShop", "show"));
+            Assert.Contains("textCount \"x500\"", arr[0]);
+            Assert.Contains("textCount \"x20000\"", arr[0]);
+            Assert.Contains("textPriceNoads \"$2.99\"", arr[0]);
+            Assert.Contains("call IAP.InitiatePurchase kr.co.dalnotix.whaleshooter.coin2 unpaid", arr[1]);
+            Assert.Contains("call IAP.InitiatePurchase kr.co.dalnotix.whaleshooter.item3 unpaid", arr[1]);
+            Assert.Contains("call IAP.InitiatePurchase kr.co.dalnotix.whaleshooter.package unpaid", arr[1]);
+            Assert.Contains("call IAP.InitiatePurchase kr.co.dalnotix.whaleshooter.seasonal unpaid", arr[1]);
+            Assert.Contains("gold 3500", arr[1]);   // unpaid: nothing given
+            Assert.Contains("call Ads.Rewarded.Show", arr[2]);
+            Assert.Contains("gold 3550", arr[2]);
+            Assert.Contains("PopupShop", arr[3]);
+        }
+    }
+
+    [Fact]
+    public void Job06_NoAdsPurchaseKeepsBannersUntilPaid()
+    {
+        using (Play play = new Play())
+        {
+            string szOut = play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "back", "press MenuCanvas.ButtonNoAds", "back", "show");
+            Assert.Contains("call IAP.InitiatePurchase kr.co.dalnotix.whaleshooter.noads unpaid", szOut);
+            Assert.Contains("call Ads.Banner.Load Center", szOut);   // the exit popup's banner: still shown
+
+            Edit(play, "user_save.dat", d => d["is_noads"] = true);   // paid
+            szOut = play.Run("wait 3", "back", "show");
+            Assert.Contains("PopupExit", szOut);
+            Assert.DoesNotContain("call Ads.Banner", szOut);
+        }
+    }
+
+    [Fact]
+    public void Job07_AdRewardsOneAtATimeWithAWait()
+    {
+        using (Play play = new Play())
+        {
+            string[] arr = Shows(play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "back", "show", "press MenuCanvas.ButtonFreeCoin",
+                "press ItemADS#0.ButtonADSClick", "wait 1", "show"));
+            Assert.Contains("objFreeNew", arr[0]);
+            Assert.Contains("call Ads.Rewarded.Show", arr[1]);
+            Assert.Contains("call Analytics.CustomEvent ADS_FREE_REWARD IDX=0", arr[1]);
+            Assert.Contains("PopupQuestReward", arr[1]);
+            Assert.Contains("gold 3530", arr[1]);
+            Assert.Contains("objCheck", arr[1]);
+            Assert.Matches("textTime \"[01]:[0-5][0-9]\"", arr[1]);   // the next one waits
+            Assert.DoesNotContain("objFreeNew", arr[1]);
+        }
+    }
+
+    [Fact]
+    public void Job08_WelcomePackAfterFirstClear()
+    {
+        using (Play play = new Play())
+        {
+            string szFirst = play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "show");
+            Assert.DoesNotContain("objWelcomePack", szFirst);
+
+            ClearStage1(play);
+            string[] arr = Shows(play.Run("wait 3", "back", "show", "press MenuCanvas.ButtonWelcomePack",
+                "press PopupWelcomeShop.ButtonPurchasePack", "show"));
+            Assert.Contains("objWelcomePack", arr[0]);
+            Assert.Contains("textPrice \"$0.99\"", arr[1]);
+            Assert.Contains("call IAP.InitiatePurchase kr.co.dalnotix.whaleshooter.welcomepack unpaid", arr[1]);
+            Assert.Contains("PopupWelcomeShop", arr[1]);   // unpaid: it stays open, the pack still on offer
+            Assert.Contains("objWelcomePack", arr[1]);
+            Assert.Contains("gold 4000", arr[1]);
+        }
+    }
+}
