@@ -96,6 +96,7 @@ namespace UnityEngine.Networking
         public AsyncOperation Send()
         {
             fetch = new WebFetch(url);
+            fetch.task.Wait(); // the answer comes within the frame that asks, so runs repeat exactly
             downloadHandler.fetch = fetch;
             return new UnityWebRequestAsyncOperation(fetch);
         }

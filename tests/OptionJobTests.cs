@@ -1,0 +1,145 @@
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Xunit;
+
+// Jobs 9-14: options, coupon, cloud save, achievements, share and more games, exit.
+public class OptionJobTests
+{
+    // Accept the terms, close the welcome gift (back) and open the options.
+    static readonly string[] TO_OPTION = { "press AppStart.ButtonAllCheck", "wait 4", "back", "press MenuCanvas.ButtonOption" };
+
+    // The output of each "show", up to the next command.
+    internal static string[] Shows(string szOut)
+    {
+        return szOut.Split("> show\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
+    }
+
+    internal static JsonElement Saved(Play play, string szKey)
+    {
+        string szPrefs = File.ReadAllText(Path.Combine(play.szDataPath, "playerprefs.json"));
+        string szJson = JsonDocument.Parse(szPrefs).RootElement.GetProperty("strings").GetProperty(szKey).GetString();
+        return JsonDocument.Parse(szJson).RootElement;
+    }
+
+    [Fact]
+    public void Job09_OptionsSoundLanguageHelpAndSupport()
+    {
+        using (Play play = new Play())
+        {
+            string[] arr = Shows(play.Run(TO_OPTION.Concat(new[] {
+                "press PopupOption.ClickBGM", "press PopupOption.ClickFX",
+                "press PopupOption.ClickLanguage", "show", "press ItemLanguage#0.Click", "press PopupLanguage.ClickBack",
+                "press PopupOption.ClickHelp", "show", "back",
+                "press PopupOption.ClickCS", "press PopupOption.ClickRestorePurchase", "show" }).ToArray()));
+            Assert.Contains("textLanguage [UITextFont] \"English\"", arr[0]);
+            Assert.Contains("PopupHelp", arr[1]);
+            Assert.Contains("[빨간 버블]", arr[1]);   // the texts are Korean now
+            Assert.DoesNotContain("PopupHelp", arr[2]);   // back closed the top popup only
+            Assert.Contains("PopupOption", arr[2]);
+            Assert.Contains("call Application.OpenURL http://cspartner.example/consult?gameCode=marineboy", arr[2]);
+            Assert.DoesNotContain("PopupRestore", arr[2]);   // restoring is for Apple stores only
+
+            JsonElement user = Saved(play, "user_save.dat");
+            Assert.False(user.GetProperty("is_bgm").GetBoolean());
+            Assert.False(user.GetProperty("is_fx").GetBoolean());
+        }
+    }
+
+    [Fact]
+    public void Job10_CouponEmptyRefusedThenValidCodeRewards()
+    {
+        using (Play play = new Play())
+        {
+            string[] arr = Shows(play.Run(TO_OPTION.Concat(new[] {
+                "press PopupOption.ClickCoupon", "press PopupCoupon.ClickOK", "show", "back",
+                "type WHALE2024", "press PopupCoupon.ClickOK", "show" }).ToArray()));
+            Assert.Contains("PopupCouponError", arr[0]);
+            Assert.Contains("gold 3500", arr[0]);
+            Assert.DoesNotContain("PopupCouponError", arr[1]);
+            Assert.Contains("PopupCouponReward", arr[1]);
+            Assert.Contains("textCount \"x500\"", arr[1]);
+            Assert.Contains("gold 4000", arr[1]);
+        }
+    }
+
+    [Fact]
+    public void Job11_SignInCloudSaveAndLoad()
+    {
+        using (Play play = new Play())
+        {
+            string[] arr = Shows(play.Run(TO_OPTION.Concat(new[] {
+                "press PopupOption.ClickLoad", "press PopupYesNo.ClickYes", "show",
+                "press PopupOption.ClickLogout", "show",
+                "press PopupOption.ClickSave", "show", "press PopupCloudSave.ClickOK",
+                "press PopupOption.ClickLoad", "press PopupYesNo.ClickYes", "show" }).ToArray()));
+            Assert.Contains("Cloud load failed.", arr[0]);   // nothing saved yet
+            Assert.Contains("mButtonLogout", arr[0]);         // but signed in on the way
+            Assert.Contains("mButtonLogin", arr[1]);
+            Assert.Contains("call PlayGames.SignOut", arr[1]);
+            Assert.Contains("PopupCloudSave", arr[2]);
+            Assert.Contains("call PlayGames.CommitUpdate cloud_save.dat", arr[2]);
+            Assert.Matches("mTextLastSaveTime \\[UITextFont\\] \"\\d{4}-\\d\\d-\\d\\d \\d\\d:\\d\\d:\\d\\d\"", arr[2]);
+            Assert.Contains("PopupCloudLoad", arr[3]);
+            Assert.Contains("call PlayGames.ReadBinaryData cloud_save.dat", arr[3]);
+            Assert.True(File.Exists(Path.Combine(play.szDataPath, "savedgames", "local_player", "cloud_save.dat")));
+        }
+    }
+
+    [Fact]
+    public void Job12_AchievementsRankingAndScoreReport()
+    {
+        using (Play play = new Play())
+        {
+            string[] arr = Shows(play.Run(Play.TO_MENU.Concat(new[] { "back",
+                "press MenuCanvas.ButtonArchivement", "show", "press MenuCanvas.ButtonRanking", "show" })
+                .Concat(StageJobTests.FIRST_PLAY).Concat(new[] { "show" }).ToArray()));
+            Assert.Contains("call PlayGames.Authenticate", arr[0]);
+            Assert.Contains("call PlayGames.ShowAchievementsUI", arr[0]);
+            Assert.Contains("call PlayGames.ShowLeaderboardUI", arr[1]);
+            Assert.Contains("PopupStageClear", arr[2]);
+            Assert.Contains("call PlayGames.ReportScore LEADERBOARD_ID_PLACEHOLDER 515", arr[2]);
+        }
+    }
+
+    [Fact]
+    public void Job13_ShareMoreGamesAndRewardPopup()
+    {
+        using (Play play = new Play())
+        {
+            string[] arr = Shows(play.Run(Play.TO_MENU.Concat(new[] { "back",
+                "press MenuCanvas.ButtonShare", "show", "press MenuCanvas.ButtonMoreGame", "show" })
+                .Concat(StageJobTests.FIRST_PLAY).ToArray()));
+            Assert.Contains("call Android.currentActivity.startActivity(createChooser)", arr[0]);
+            Assert.Contains("call XsSdk.ShowMoreGamePopup", arr[1]);
+
+            arr = Shows(play.Run("wait 4", "show", "back", "press MenuCanvas.ButtonStart", "press StageCanvas.ButtonGift",
+                "press PopupADReward.ButtonGetReward", "show", "press PopupADReward.ButtonMoreGame", "wait 3",
+                "press PopupADReward.ButtonGetReward", "wait 3", "show"));
+            Assert.Contains("call XsSdk.ShowMoreGamePopup", arr[0]);   // the time event on a later start
+            Assert.Contains("PopupADReward", arr[1]);                   // too early: the reward button waits
+            Assert.Contains("mIconPrefab [MoreGamePopupItem]", arr[1]);
+            Assert.Contains("call XsSdk.ShowMoreGamePopup", arr[2]);
+            Assert.DoesNotContain("PopupADReward", arr[2]);
+            Assert.Contains("PopupGiftbox", arr[2]);
+        }
+    }
+
+    [Fact]
+    public void Job14_BackKeyClosesPopupsThenExitAsks()
+    {
+        using (Play play = new Play())
+        {
+            string sz = play.Run(Play.TO_MENU.Concat(new[] { "back", "show", "back", "show", "back", "show",
+                "back", "press PopupExit.ClickMoreGame", "show", "press PopupExit.ClickYes", "show" }).ToArray());
+            string[] arr = Shows(sz);
+            Assert.DoesNotContain("PopupWelcomeGift", arr[0]);
+            Assert.DoesNotContain("PopupExit", arr[0]);
+            Assert.Contains("PopupExit", arr[1]);
+            Assert.DoesNotContain("PopupExit", arr[2]);
+            Assert.Contains("call Application.OpenURL https://play.google.com/store/apps/dev?id=", arr[3]);
+            Assert.Contains("> press PopupExit.ClickYes\n(application quit)", sz);
+            Assert.Equal(4, arr.Length);   // quit: the last show did not run
+        }
+    }
+}
