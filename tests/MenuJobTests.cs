@@ -6,27 +6,9 @@ using Xunit;
 // Jobs 2-8 through the start program: welcome gift, daily bonus, quests, shop, no ads, ads rewards, welcome pack.
 public class MenuJobTests
 {
-    // Each "show" of a run, in order (Shows(out)[0] is the first one).
-    internal static string[] Shows(string szOut)
-    {
-        string[] arr = szOut.Split("> show");
-        return arr[1..];
-    }
-
-    // Changes a saved record between two runs, as another session of the game (or a cleared stage) would have left it.
-    internal static void Edit(Play play, string szKey, Action<JsonObject> edit)
-    {
-        string szFile = Path.Combine(play.szDataPath, "playerprefs.json");
-        JsonNode root = JsonNode.Parse(File.ReadAllText(szFile));
-        JsonObject data = JsonNode.Parse((string)root["strings"][szKey]).AsObject();
-        edit(data);
-        root["strings"][szKey] = data.ToJsonString();
-        File.WriteAllText(szFile, root.ToJsonString());
-    }
-
     internal static void ClearStage1(Play play)
     {
-        Edit(play, "stage_save.dat", d => d["save_score"][0] = 1500);
+        play.Edit("stage_save.dat", d => d["save_score"][0] = 1500);
     }
 
     [Fact]
@@ -34,7 +16,7 @@ public class MenuJobTests
     {
         using (Play play = new Play())
         {
-            string[] arr = Shows(play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "show", "back", "show"));
+            string[] arr = Play.Shows(play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "show", "back", "show"));
             Assert.Contains("PopupWelcomeGift", arr[0]);
             Assert.Contains("gold 3500", arr[0]);   // 500 to start with + 3000 from the gift
             Assert.DoesNotContain("PopupWelcomeGift", arr[1]);
@@ -70,16 +52,16 @@ public class MenuJobTests
     {
         using (Play play = new Play())
         {
-            string[] arr = Shows(play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "back", "press MenuCanvas.ButtonQuest",
+            string[] arr = Play.Shows(play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "back", "press MenuCanvas.ButtonQuest",
                 "press PopupQuest.ButtonMission", "press ItemQuestMission.ButtonGet", "show"));
             Assert.Contains("\"Clear 1 stage\"", arr[0]);
             Assert.Contains("textValue \"0/1\"", arr[0]);
             Assert.DoesNotContain("PopupQuestReward", arr[0]);   // not complete: nothing to claim
             Assert.Contains("gold 3500", arr[0]);
 
-            Edit(play, "questmission_save.dat", d => d["value"] = 1);
-            Edit(play, "questdaily_save.dat", d => d["value"][0] = 99);
-            arr = Shows(play.Run("wait 3", "show", "press MenuCanvas.ButtonQuest", "press PopupQuest.ButtonMission",
+            play.Edit("questmission_save.dat", d => d["value"] = 1);
+            play.Edit("questdaily_save.dat", d => d["value"][0] = 99);
+            arr = Play.Shows(play.Run("wait 3", "show", "press MenuCanvas.ButtonQuest", "press PopupQuest.ButtonMission",
                 "press ItemQuestMission.ButtonGet", "show", "back", "press PopupQuest.ButtonDaily", "press ItemQuestDaily#0.ButtonGet", "show"));
             Assert.Contains("objQuestNew", arr[0]);
             Assert.Contains("PopupQuestReward", arr[1]);
@@ -97,7 +79,7 @@ public class MenuJobTests
     {
         using (Play play = new Play())
         {
-            string[] arr = Shows(play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "back", "press MenuCanvas.ButtonShop", "show",
+            string[] arr = Play.Shows(play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "back", "press MenuCanvas.ButtonShop", "show",
                 "press ItemShopCoin#1.ClickBuy", "press PopupShop.ButtonItem", "press ItemShopItem#2.ClickBuy",
                 "press ItemShopPackage.ClickBuy", "press PopupShop.ButtonPack2", "show",
                 "press PopupShop.ButtonCoinFree", "press PopupShop.ButtonItemFree", "show", "back", "press UpdaterGold.ButtonShop", "show"));
@@ -124,7 +106,7 @@ public class MenuJobTests
             Assert.Contains("call IAP.InitiatePurchase kr.co.dalnotix.whaleshooter.noads unpaid", szOut);
             Assert.Contains("call Ads.Banner.Load Center", szOut);   // the exit popup's banner: still shown
 
-            Edit(play, "user_save.dat", d => d["is_noads"] = true);   // paid
+            play.Edit("user_save.dat", d => d["is_noads"] = true);   // paid
             szOut = play.Run("wait 3", "back", "show");
             Assert.Contains("PopupExit", szOut);
             Assert.DoesNotContain("call Ads.Banner", szOut);
@@ -136,7 +118,7 @@ public class MenuJobTests
     {
         using (Play play = new Play())
         {
-            string[] arr = Shows(play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "back", "show", "press MenuCanvas.ButtonFreeCoin",
+            string[] arr = Play.Shows(play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "back", "show", "press MenuCanvas.ButtonFreeCoin",
                 "press ItemADS#0.ButtonADSClick", "wait 1", "show"));
             Assert.Contains("objFreeNew", arr[0]);
             Assert.Contains("call Ads.Rewarded.Show", arr[1]);
@@ -158,7 +140,7 @@ public class MenuJobTests
             Assert.DoesNotContain("objWelcomePack", szFirst);
 
             ClearStage1(play);
-            string[] arr = Shows(play.Run("wait 3", "back", "show", "press MenuCanvas.ButtonWelcomePack",
+            string[] arr = Play.Shows(play.Run("wait 3", "back", "show", "press MenuCanvas.ButtonWelcomePack",
                 "press PopupWelcomeShop.ButtonPurchasePack", "show"));
             Assert.Contains("objWelcomePack", arr[0]);
             Assert.Contains("textPrice \"$0.99\"", arr[1]);

@@ -59,11 +59,11 @@ public class MenuRuleTests
             play.Run(Play.TO_MENU);
             long lYesterday = DateTime.Now.AddDays(-1).Ticks;
             MenuJobTests.ClearStage1(play);
-            MenuJobTests.Edit(play, "user_save.dat", d => { d["login_time"] = lYesterday; d["nGiftDay"] = 2; });
-            MenuJobTests.Edit(play, "questdaily_save.dat", d => { d["quest_time"] = lYesterday; d["value"] = new System.Text.Json.Nodes.JsonArray(9, 99, 9); d["complete"][0] = true; });
-            MenuJobTests.Edit(play, "dailyads_save.dat", d => { d["daily_time"] = lYesterday; d["currentAds"] = 3; });
+            play.Edit("user_save.dat", d => { d["login_time"] = lYesterday; d["nGiftDay"] = 2; });
+            play.Edit("questdaily_save.dat", d => { d["quest_time"] = lYesterday; d["value"] = new System.Text.Json.Nodes.JsonArray(9, 99, 9); d["complete"][0] = true; });
+            play.Edit("dailyads_save.dat", d => { d["daily_time"] = lYesterday; d["currentAds"] = 3; });
 
-            string[] arr = MenuJobTests.Shows(play.Run("wait 3", "show", "back", "press MenuCanvas.ButtonQuest", "show", "back",
+            string[] arr = Play.Shows(play.Run("wait 3", "show", "back", "press MenuCanvas.ButtonQuest", "show", "back",
                 "press MenuCanvas.ButtonFreeCoin", "show"));
             Assert.Contains("PopupDailyBonus", arr[0]);
             Assert.Contains("gold 4500", arr[0]);   // day 3: 1000
@@ -72,7 +72,7 @@ public class MenuRuleTests
             Assert.DoesNotContain("objCheck", arr[2]);   // no ad watched today
             Assert.Contains("objButtonOn", arr[2]);
 
-            MenuJobTests.Edit(play, "user_save.dat", d => { d["login_time"] = lYesterday; d["nGiftDay"] = 7; });
+            play.Edit("user_save.dat", d => { d["login_time"] = lYesterday; d["nGiftDay"] = 7; });
             string szOut = play.Run("wait 3", "show");
             Assert.Contains("gold 5000", szOut);   // after day 7, day 1 again: 500
         }

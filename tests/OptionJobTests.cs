@@ -9,25 +9,12 @@ public class OptionJobTests
     // Accept the terms, close the welcome gift (back) and open the options.
     static readonly string[] TO_OPTION = { "press AppStart.ButtonAllCheck", "wait 4", "back", "press MenuCanvas.ButtonOption" };
 
-    // The output of each "show", up to the next command.
-    internal static string[] Shows(string szOut)
-    {
-        return szOut.Split("> show\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
-    }
-
-    internal static JsonElement Saved(Play play, string szKey)
-    {
-        string szPrefs = File.ReadAllText(Path.Combine(play.szDataPath, "playerprefs.json"));
-        string szJson = JsonDocument.Parse(szPrefs).RootElement.GetProperty("strings").GetProperty(szKey).GetString();
-        return JsonDocument.Parse(szJson).RootElement;
-    }
-
     [Fact]
     public void Job09_OptionsSoundLanguageHelpAndSupport()
     {
         using (Play play = new Play())
         {
-            string[] arr = Shows(play.Run(TO_OPTION.Concat(new[] {
+            string[] arr = Play.Shows(play.Run(TO_OPTION.Concat(new[] {
                 "press PopupOption.ClickBGM", "press PopupOption.ClickFX",
                 "press PopupOption.ClickLanguage", "show", "press ItemLanguage#0.Click", "press PopupLanguage.ClickBack",
                 "press PopupOption.ClickHelp", "show", "back",
@@ -40,9 +27,9 @@ public class OptionJobTests
             Assert.Contains("call Application.OpenURL http://cspartner.example/consult?gameCode=marineboy", arr[2]);
             Assert.DoesNotContain("PopupRestore", arr[2]);   // restoring is for Apple stores only
 
-            JsonElement user = Saved(play, "user_save.dat");
-            Assert.False(user.GetProperty("is_bgm").GetBoolean());
-            Assert.False(user.GetProperty("is_fx").GetBoolean());
+            var user = play.Saved("user_save.dat");
+            Assert.False((bool)user["is_bgm"]);
+            Assert.False((bool)user["is_fx"]);
         }
     }
 
@@ -51,7 +38,7 @@ public class OptionJobTests
     {
         using (Play play = new Play())
         {
-            string[] arr = Shows(play.Run(TO_OPTION.Concat(new[] {
+            string[] arr = Play.Shows(play.Run(TO_OPTION.Concat(new[] {
                 "press PopupOption.ClickCoupon", "press PopupCoupon.ClickOK", "show", "back",
                 "type WHALE2024", "press PopupCoupon.ClickOK", "show" }).ToArray()));
             Assert.Contains("PopupCouponError", arr[0]);
@@ -68,7 +55,7 @@ public class OptionJobTests
     {
         using (Play play = new Play())
         {
-            string[] arr = Shows(play.Run(TO_OPTION.Concat(new[] {
+            string[] arr = Play.Shows(play.Run(TO_OPTION.Concat(new[] {
                 "press PopupOption.ClickLoad", "press PopupYesNo.ClickYes", "show",
                 "press PopupOption.ClickLogout", "show",
                 "press PopupOption.ClickSave", "show", "press PopupCloudSave.ClickOK",
@@ -91,9 +78,9 @@ public class OptionJobTests
     {
         using (Play play = new Play())
         {
-            string[] arr = Shows(play.Run(Play.TO_MENU.Concat(new[] { "back",
+            string[] arr = Play.Shows(play.Run(Play.TO_MENU.Concat(new[] { "back",
                 "press MenuCanvas.ButtonArchivement", "show", "press MenuCanvas.ButtonRanking", "show" })
-                .Concat(StageJobTests.FIRST_PLAY).Concat(new[] { "show" }).ToArray()));
+                .Concat(Play.FIRST_PLAY).Concat(new[] { "show" }).ToArray()));
             Assert.Contains("call PlayGames.Authenticate", arr[0]);
             Assert.Contains("call PlayGames.ShowAchievementsUI", arr[0]);
             Assert.Contains("call PlayGames.ShowLeaderboardUI", arr[1]);
@@ -107,13 +94,13 @@ public class OptionJobTests
     {
         using (Play play = new Play())
         {
-            string[] arr = Shows(play.Run(Play.TO_MENU.Concat(new[] { "back",
+            string[] arr = Play.Shows(play.Run(Play.TO_MENU.Concat(new[] { "back",
                 "press MenuCanvas.ButtonShare", "show", "press MenuCanvas.ButtonMoreGame", "show" })
-                .Concat(StageJobTests.FIRST_PLAY).ToArray()));
+                .Concat(Play.FIRST_PLAY).ToArray()));
             Assert.Contains("call Android.currentActivity.startActivity(createChooser)", arr[0]);
             Assert.Contains("call XsSdk.ShowMoreGamePopup", arr[1]);
 
-            arr = Shows(play.Run("wait 4", "show", "back", "press MenuCanvas.ButtonStart", "press StageCanvas.ButtonGift",
+            arr = Play.Shows(play.Run("wait 4", "show", "back", "press MenuCanvas.ButtonStart", "press StageCanvas.ButtonGift",
                 "press PopupADReward.ButtonGetReward", "show", "press PopupADReward.ButtonMoreGame", "wait 3",
                 "press PopupADReward.ButtonGetReward", "wait 3", "show"));
             Assert.Contains("call XsSdk.ShowMoreGamePopup", arr[0]);   // the time event on a later start
@@ -122,6 +109,16 @@ public class OptionJobTests
             Assert.Contains("call XsSdk.ShowMoreGamePopup", arr[2]);
             Assert.DoesNotContain("PopupADReward", arr[2]);
             Assert.Contains("PopupGiftbox", arr[2]);
+
+            // the review stage (DataMgr.REVIEW_STAGE) cleared: PopupReview opens, OK opens the market once
+            play.Edit("stage_save.dat", d => { for (int i = 1; i < 14; i++) d["save_score"][i] = 1500; });
+            arr = Play.Shows(play.Run("wait 4", "press MenuCanvas.ButtonStart", "wait 2", "press StageCanvas.ButtonNext",
+                "press StageItem#4.ButtonClick", "wait 8", "touch 360 640", "release 360 640", "wait 14", "show",
+                "press PopupReview.ClickOK", "show"));
+            Assert.Contains("txtStage \"15\"", arr[0]);
+            Assert.Contains("PopupReview", arr[0]);
+            Assert.Contains("call Application.OpenURL https://play.google.com/store/apps/details?id=", arr[1]);
+            Assert.DoesNotContain("PopupReview", arr[1]);
         }
     }
 
@@ -132,7 +129,7 @@ public class OptionJobTests
         {
             string sz = play.Run(Play.TO_MENU.Concat(new[] { "back", "show", "back", "show", "back", "show",
                 "back", "press PopupExit.ClickMoreGame", "show", "press PopupExit.ClickYes", "show" }).ToArray());
-            string[] arr = Shows(sz);
+            string[] arr = Play.Shows(sz);
             Assert.DoesNotContain("PopupWelcomeGift", arr[0]);
             Assert.DoesNotContain("PopupExit", arr[0]);
             Assert.Contains("PopupExit", arr[1]);

@@ -54,7 +54,7 @@ public class OptionRuleTests
     {
         using (Play play = new Play())
         {
-            string[] arr = OptionJobTests.Shows(play.Run(Play.TO_MENU.Concat(new[] { "back", "press MenuCanvas.ButtonOption",
+            string[] arr = Play.Shows(play.Run(Play.TO_MENU.Concat(new[] { "back", "press MenuCanvas.ButtonOption",
                 "press PopupOption.ClickSave", "press PopupCloudSave.ClickOK",
                 "press PopupOption.ClickCoupon", "type WHALE2024", "press PopupCoupon.ClickOK", "show",
                 "back", "back", "back", "back",

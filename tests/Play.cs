@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = false, MaxParallelThreads = 2)]
@@ -14,6 +16,40 @@ public sealed class Play : IDisposable
 
     // Accept the terms and wait for the menu.
     public static readonly string[] TO_MENU = { "press AppStart.ButtonAllCheck", "wait 4" };
+
+    // From the menu, the first play: the opening, stage 1 and its tutorial's two taps; one shot straight up clears it.
+    public static readonly string[] FIRST_PLAY = { "press MenuCanvas.ButtonStart", "wait 12",
+        "touch 360 640", "release 360 640", "wait 1", "touch 360 640", "release 360 640", "wait 1",
+        "touch 360 640", "release 360 640", "wait 12" };
+
+    public static string[] Cmds(params object[] arr)
+    {
+        return arr.SelectMany(o => o as string[] ?? new[] { (string)o }).ToArray();
+    }
+
+    // The output of each "show", up to the next command.
+    public static string[] Shows(string szOut)
+    {
+        return szOut.Split("> show\n").Skip(1).Select(s => s.Split("\n> ")[0]).ToArray();
+    }
+
+    // A saved record, as the game left it.
+    public JsonNode Saved(string szKey)
+    {
+        JsonNode root = JsonNode.Parse(File.ReadAllText(Path.Combine(szDataPath, "playerprefs.json")));
+        return JsonNode.Parse((string)root["strings"][szKey]);
+    }
+
+    // Changes a saved record between two runs, as another session of the game (or a cleared stage) would have left it.
+    public void Edit(string szKey, Action<JsonNode> edit)
+    {
+        string szFile = Path.Combine(szDataPath, "playerprefs.json");
+        JsonNode root = JsonNode.Parse(File.ReadAllText(szFile));
+        JsonNode data = JsonNode.Parse((string)root["strings"][szKey]);
+        edit(data);
+        root["strings"][szKey] = data.ToJsonString();
+        File.WriteAllText(szFile, root.ToJsonString());
+    }
 
     public string Run(params string[] arrCommands)
     {

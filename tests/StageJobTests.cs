@@ -5,16 +5,11 @@ using Xunit;
 // Jobs 15-17 (stage select, collection, gift box) and 27 (spreadsheet download).
 public class StageJobTests
 {
-    // From the menu: the first play runs the opening and stage 1, whose tutorial takes two taps; one shot straight up clears it.
-    internal static readonly string[] FIRST_PLAY = { "press MenuCanvas.ButtonStart", "wait 12",
-        "touch 360 640", "release 360 640", "wait 1", "touch 360 640", "release 360 640", "wait 1",
-        "touch 360 640", "release 360 640", "wait 12" };
-
     // A new player clears stage 1, then starts again: the menu (back closes the daily bonus) and the stage select.
     static Play Cleared(out string szFirst)
     {
         Play play = new Play();
-        szFirst = play.Run(Play.TO_MENU.Concat(new[] { "back" }).Concat(FIRST_PLAY).Concat(new[] { "show" }).ToArray());
+        szFirst = play.Run(Play.TO_MENU.Concat(new[] { "back" }).Concat(Play.FIRST_PLAY).Concat(new[] { "show" }).ToArray());
         return play;
     }
 
@@ -28,7 +23,7 @@ public class StageJobTests
             Assert.Contains("txtStage \"1\"", szFirst);
             Assert.Contains("PopupStageClear", szFirst);
 
-            string[] arr = OptionJobTests.Shows(play.Run(TO_STAGES.Concat(new[] {
+            string[] arr = Play.Shows(play.Run(TO_STAGES.Concat(new[] {
                 "press StageCanvas.ButtonNext", "wait 1", "show", "press StageCanvas.ButtonClose", "show",
                 "press MenuCanvas.ButtonStart", "press StageItem#2.ButtonClick", "wait 2", "show",
                 "press StageItem#1.ButtonClick", "wait 0.3", "show", "wait 5", "show" }).ToArray()));
@@ -51,7 +46,7 @@ public class StageJobTests
     {
         using (Play play = Cleared(out _))
         {
-            string[] arr = OptionJobTests.Shows(play.Run(TO_STAGES.Concat(new[] {
+            string[] arr = Play.Shows(play.Run(TO_STAGES.Concat(new[] {
                 "press PopupCollectionTutorial.ClickOK", "show", "wait 6", "press PopupCollection.ButtonBuy", "wait 6", "show",
                 "press PopupCollection.ButtonNext", "press PopupCollection.ButtonBuy", "wait 6",
                 "press PopupCollection.ButtonNext", "press PopupCollection.ButtonBuy", "wait 6",
@@ -78,7 +73,7 @@ public class StageJobTests
     {
         using (Play play = Cleared(out _))
         {
-            string[] arr = OptionJobTests.Shows(play.Run(TO_STAGES.Concat(new[] {
+            string[] arr = Play.Shows(play.Run(TO_STAGES.Concat(new[] {
                 "press StageCanvas.ButtonGift", "wait 3.2", "press PopupADReward.ButtonGetReward", "wait 3", "show",
                 "press PopupGiftbox.ClickAds", "wait 3", "show", "back", "press StageCanvas.ButtonGift", "wait 1", "show" }).ToArray()));
             Assert.Contains("objGiftBoxReady", arr[0]);

@@ -1,0 +1,176 @@
+using System;
+using System.IO;
+using System.Linq;
+using SOLVITIX;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// The engine is one per process: these run alone, after the others.
+[CollectionDefinition("Engine", DisableParallelization = true)]
+public class EngineCollection { }
+
+// The rules jobs 18, 22, 24 and 25 rest on, in the game scene run in-process: grid matching and dropping,
+// plus/minus and blackhole bubbles, stars at clear, the continue cost.
+[Collection("Engine")]
+public class GameRuleTests
+{
+    const string TOP = "Blue Blue Blue Blue Blue Blue Blue Blue Blue Blue\n";   // row 0, hung on the ceiling
+
+    static GameRuleTests()
+    {
+        string szPath = Path.Combine(Path.GetTempPath(), "whale-game-rules-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(szPath);
+        Environment.SetEnvironmentVariable("WHALE_DATA_PATH", szPath);
+        AppDomain.CurrentDomain.ProcessExit += (o, e) => Directory.Delete(szPath, true);
+    }
+
+    // The Game scene at stage 3 (no tutorial), its board replaced by these rows (LevelData format).
+    static void Board(string szRows)
+    {
+        Engine.Reset();
+        Scenes.Register();
+        PlayerPrefs.SetInt("OpenLevel", 3);
+        SceneManager.LoadScene("Game");
+        Engine.Run(1f);
+        foreach (Bubble bubble in BubbleManager.listGrid.Where(b => b != null).ToList())
+            UnityEngine.Object.DestroyImmediate(bubble.gameObject);
+        LevelData.Parse(szRows);
+        BubbleManager.Instance.Init();
+        PlayerManager.Instance.CheckRescueCount(true);   // no babies: cleared when the board is empty
+        Assert.Equal(GameManager.GameState.Ready, GameManager.GetGameState());
+    }
+
+    // Load a bubble of this type, aim at (x, y), release, and let the turn end.
+    static void Shoot(BubbleType eType, float x, float y)
+    {
+        Catapult.Instance.GetCatapultBubble().SetBubbleType(eType);
+        Input.Press(new Vector2(x, y));
+        Engine.Step();
+        Input.Release(new Vector2(x, y));
+        Engine.Run(3f);
+        Assert.Empty(Engine.Errors);
+    }
+
+    static string Cell(int nRow, int nCol)
+    {
+        Bubble bubble = BubbleManager.listGrid[nRow * BubbleManager.nMaxCol + nCol];
+        return bubble == null ? "." : bubble.GetBubbleType().ToString();
+    }
+
+    static int Shots()
+    {
+        return PlayerManager.Instance.GetShootCount();
+    }
+
+    static int Score()
+    {
+        return ScoreManager.Instance.GetCurrentScore();
+    }
+
+    [Fact]
+    public void ThreeOfAColourPopTwoStay()
+    {
+        Board(TOP + "Red Red . . . . . Yellow .");
+        Shoot(BubbleType.Red, 180, 979);           // snaps below the two reds: three pop
+        Assert.Equal(".", Cell(1, 0));
+        Assert.Equal(".", Cell(1, 1));
+        Assert.Equal(".", Cell(2, 2));
+        Assert.Equal(3 * GlobalData.nBubblePopScore, Score());
+        Shoot(BubbleType.Yellow, 576, 979);        // snaps below the one yellow: two stay
+        Assert.Equal("Yellow", Cell(1, 7));
+        Assert.Equal("Yellow", Cell(2, 8));
+        Assert.Equal(3 * GlobalData.nBubblePopScore, Score());
+        Assert.Equal(18, Shots());
+        Assert.Equal("Blue", Cell(0, 0));
+    }
+
+    [Fact]
+    public void WhatHangsOnPoppedBubblesDropsWhatAnAnchorHoldsStays()
+    {
+        Board(TOP + "Red Red . . . . . . .\nGreen . . . . . . . . .\n. . . . . . . . Anchor\n. . . . . . . . Yellow .");
+        Shoot(BubbleType.Red, 180, 979);
+        Assert.Equal(".", Cell(2, 0));                                       // hung only on the reds
+        Assert.Equal(3 * GlobalData.nBubblePopScore + GlobalData.nBubbleDropScore, Score());
+        Assert.Equal("Anchor", Cell(3, 8));                                  // not on the ceiling, but anchored
+        Assert.Equal("Yellow", Cell(4, 8));
+        Assert.Equal(Enumerable.Repeat("Blue", 10), Enumerable.Range(0, 10).Select(c => Cell(0, c)));
+    }
+
+    [Fact]
+    public void PoppedPlusAddsThreeShotsMinusTakesThree()
+    {
+        Board(TOP + "PlusRed Red . . . . . MinusYellow Yellow");
+        Shoot(BubbleType.Red, 180, 979);
+        Assert.Equal(".", Cell(1, 0));
+        Assert.Equal(20 - 1 + 3, Shots());
+        Shoot(BubbleType.Yellow, 576, 979);
+        Assert.Equal(".", Cell(1, 7));
+        Assert.Equal(22 - 1 - 3, Shots());
+    }
+
+    [Fact]
+    public void BlackholeSwallowsAShotPerLevelThenIsGone()
+    {
+        Board(TOP + ". . . . Blackhole3 . . . .");
+        string[] arrLevels = { "Blackhole2", "Blackhole1", "." };
+        for (int i = 0; i < 3; i++)
+        {
+            Shoot(BubbleType.Red, 360, 800);
+            Assert.Equal(arrLevels[i], Cell(1, 4));
+            Assert.Equal(19 - i, Shots());
+            Assert.Equal(".", Cell(2, 4));
+            Assert.Equal(".", Cell(2, 5));
+        }
+        Shoot(BubbleType.Red, 360, 800);                                     // now the shot sticks
+        Assert.Equal("Red", Cell(1, 4));
+    }
+
+    [Fact]
+    public void StarsGoByTheStageScoresAndOnlyABetterScoreIsSaved()
+    {
+        Board(TOP);
+        Stage.SetScore(1, 0);
+        User.GOLD = 0;
+        // stage 1: one star from 500, two from 1500, three from 3000; the first clear pays 30 gold
+        int[][] arrCases = { new[] { 1600, 2, 1600, 30 }, new[] { 600, 1, 1600, 30 }, new[] { 3200, 3, 3200, 30 } };
+        foreach (int[] arr in arrCases)
+        {
+            PopupStageClear popup = Popup.Make<PopupStageClear>("PopupStageClear");
+            popup.Show(GlobalData.canvasGameUI.GetComponent<RectTransform>(), 1, arr[0], null, null, null);
+            Engine.Run(5f);
+            for (int i = 0; i < 3; i++)
+                Assert.Equal(i < arr[1], popup.transform.Find("mSuccessStars" + i).gameObject.activeSelf);
+            Assert.Equal(arr[2], Stage.GetScore(1));
+            Assert.Equal(arr[3], User.GOLD);
+            UnityEngine.Object.DestroyImmediate(popup.gameObject);
+        }
+        Assert.Equal(3, Stage.GetStar(1));
+    }
+
+    [Fact]
+    public void EachContinueCostsMoreAndTooLittleGoldIsRefused()
+    {
+        Board(TOP);
+        PopupGameOver.ResetContinueCount();
+        User.GOLD = 1000;
+        int nContinues = 0;
+        foreach (int nCost in new[] { 100, 150, 200, 300, 500, 500 })
+        {
+            int nGold = User.GOLD;
+            Popup.Make<PopupGameOver>("PopupGameOver").Show(GlobalData.canvasGameUI.GetComponent<RectTransform>(), 3, 0, null, null, () => nContinues++);
+            PopupContinue popup = UnityEngine.Object.FindObjectOfType<PopupContinue>();
+            Assert.Equal(nCost.ToString(), popup.transform.Find("mTextCost").GetComponent<UnityEngine.UI.Text>().text);
+            popup.ClickContinue();
+            Engine.Run(0.5f);
+            if (nGold >= nCost)
+                Assert.Equal(nGold - nCost, User.GOLD);
+            else
+            {
+                Assert.Equal(nGold, User.GOLD);                                // refused: the shop opens instead
+                Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupShop>());
+            }
+        }
+        Assert.Equal(4, nContinues);                                           // 100+150+200+300 = 750 of 1000; 500 is too much
+    }
+}
