@@ -52,25 +52,25 @@ public class MenuJobTests
     {
         using (Play play = new Play())
         {
-            string[] arr = Play.Shows(play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "back", "press MenuCanvas.ButtonQuest",
-                "press PopupQuest.ButtonMission", "press ItemQuestMission.ButtonGet", "show"));
+            string[] arr = Play.Shows(play.Run(Play.Cmds(Play.TO_MENU, "back", "press MenuCanvas.ButtonQuest",
+                "press PopupQuest.ButtonMission", "press ItemQuestMission.ButtonGet", "show", "back", Play.FIRST_PLAY,
+                "press PopupStageClear.ButtonQuest", "press PopupQuest.ButtonMission", "press ItemQuestMission.ButtonGet", "show")));
             Assert.Contains("\"Clear 1 stage\"", arr[0]);
             Assert.Contains("textValue \"0/1\"", arr[0]);
             Assert.DoesNotContain("PopupQuestReward", arr[0]);   // not complete: nothing to claim
             Assert.Contains("gold 3500", arr[0]);
-
-            play.Edit("questmission_save.dat", d => d["value"] = 1);
-            play.Edit("questdaily_save.dat", d => d["value"][0] = 99);
-            arr = Play.Shows(play.Run("wait 3", "show", "press MenuCanvas.ButtonQuest", "press PopupQuest.ButtonMission",
-                "press ItemQuestMission.ButtonGet", "show", "back", "press PopupQuest.ButtonDaily", "press ItemQuestDaily#0.ButtonGet", "show"));
-            Assert.Contains("objQuestNew", arr[0]);
-            Assert.Contains("PopupQuestReward", arr[1]);
+            Assert.Contains("PopupQuestReward", arr[1]);          // stage 1 cleared by play completes the mission
             Assert.Contains("textCount \"x50\"", arr[1]);
-            Assert.Contains("gold 3550", arr[1]);
+            Assert.Contains("gold 3580", arr[1]);                 // + 30 for the stage, + 50 for the mission
             Assert.Contains("call Analytics.CustomEvent MISSION_COMPLETE IDX=0", arr[1]);
             Assert.Contains("\"Pop 30 red bubbles\"", arr[1]);   // the next mission
-            Assert.Contains("objComplet", arr[2]);
-            Assert.Contains("call Analytics.CustomEvent DAILY_COMPLETE", arr[2]);
+
+            play.Edit("questdaily_save.dat", d => d["value"][0] = 99);
+            arr = Play.Shows(play.Run("wait 3", "show", "press MenuCanvas.ButtonQuest", "press PopupQuest.ButtonDaily",
+                "press ItemQuestDaily#0.ButtonGet", "show"));
+            Assert.Contains("objQuestNew", arr[0]);
+            Assert.Contains("objComplet", arr[1]);
+            Assert.Contains("call Analytics.CustomEvent DAILY_COMPLETE", arr[1]);
         }
     }
 
