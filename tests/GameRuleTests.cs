@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The engine is one per process: these run alone, after the others.
+// The engine and the game's statics are one per process: the in-process tests run one at a time.
 [CollectionDefinition("Engine", DisableParallelization = true)]
 public class EngineCollection { }
 
@@ -17,12 +17,9 @@ public class GameRuleTests
 {
     const string TOP = "Blue Blue Blue Blue Blue Blue Blue Blue Blue Blue\n";   // row 0, hung on the ceiling
 
-    static GameRuleTests()
+    public GameRuleTests()
     {
-        string szPath = Path.Combine(Path.GetTempPath(), "whale-game-rules-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(szPath);
-        Environment.SetEnvironmentVariable("WHALE_DATA_PATH", szPath);
-        AppDomain.CurrentDomain.ProcessExit += (o, e) => Directory.Delete(szPath, true);
+        RuleSave.Init();
     }
 
     // The Game scene at stage 3 (no tutorial), its board replaced by these rows (LevelData format).

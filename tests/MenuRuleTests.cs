@@ -19,6 +19,7 @@ static class RuleSave
 }
 
 // The rules that jobs 3, 4 and 7 rest on: quest progress, the daily reset, the data tables' CSV.
+[Collection("Engine")]
 public class MenuRuleTests
 {
     public MenuRuleTests()

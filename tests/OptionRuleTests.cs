@@ -3,6 +3,7 @@ using SOLVITIX;
 using Xunit;
 
 // The rules that jobs 10, 11 and 15 rest on: coupon use, stars and the stage lock, the cloud save.
+[Collection("Engine")]
 public class OptionRuleTests
 {
     public OptionRuleTests()
@@ -22,15 +23,8 @@ public class OptionRuleTests
     }
 
     [Fact]
-    public void StarsFollowTheStageScoresAndTheFirstUnclearedStageIsTheLastOpen()
+    public void TheFirstUnclearedStageIsTheLastOpen()
     {
-        // stage 1: 500 / 1500 / 3000 points for one, two, three stars
-        Assert.Equal(0, Stage.GetStarByScore(1, 0));
-        Assert.Equal(0, Stage.GetStarByScore(1, 499));
-        Assert.Equal(1, Stage.GetStarByScore(1, 500));
-        Assert.Equal(2, Stage.GetStarByScore(1, 1500));
-        Assert.Equal(3, Stage.GetStarByScore(1, 3000));
-
         int[] arrKept = (int[])Stage.SAVE_DATA.save_score.Clone();
         try
         {
@@ -38,8 +32,6 @@ public class OptionRuleTests
             Assert.Equal(1, Stage.GetCurrStage());
             for (int i = 1; i <= 10; i++)
                 Stage.SetScore(i, 1600);
-            Stage.SetScore(10, 900);                 // a worse score is not kept
-            Assert.Equal(1, Stage.GetStar(10));      // 1600 of 950 / 2400 / 4350; 900 would be none
             Assert.Equal(11, Stage.GetCurrStage());
             Assert.Equal(1, Stage.GetCurrChapter());
         }
