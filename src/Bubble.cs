@@ -43,11 +43,7 @@ public class Bubble : MonoBehaviour
     {
         myRectTransform = GetComponent<RectTransform>();
         myImage = GetComponent<Image>();
-        if (myImage == null)
-            myImage = gameObject.AddComponent<Image>();
         myCollider = GetComponent<Collider2D>();
-        if (myCollider == null)
-            myCollider = gameObject.AddComponent<CircleCollider2D>();
     }
 
     void Start()

@@ -187,24 +187,6 @@ public class BubbleManager : MonoBehaviour
         return "Prefabs/Bubble/bubble";
     }
 
-    static System.Type GetBubbleClass(string _szPath)
-    {
-        switch (_szPath.Substring(_szPath.LastIndexOf('/') + 1))
-        {
-            case "bubble_rescue": return typeof(BubbleRescue);
-            case "bubble_gray": return typeof(BubbleGray);
-            case "bubble_change": return typeof(BubbleChange);
-            case "bubble_blackhole": return typeof(BubbleBlackhole);
-            case "bubble_skill": return typeof(BubbleSkill);
-            case "bubble_ink": return typeof(BubbleInk);
-            case "bubble_octopus": return typeof(BubbleOctopus);
-            case "bubble_plus": return typeof(BubblePlus);
-            case "bubble_minus": return typeof(BubbleMinus);
-            case "bubble_clearshoot": return typeof(BubbleClearShootSkill);
-        }
-        return typeof(Bubble);
-    }
-
     // 그리드 밖 버블 (캐터펄트, 클리어슛). prefab 경로를 주면 그것으로 만든다.
     public Bubble MakeBubble(BubbleType _Type, Transform _Parent, Vector3 _vPosition, string _szPath = null)
     {
@@ -212,11 +194,6 @@ public class BubbleManager : MonoBehaviour
         GameObject obj_ = (GameObject)Instantiate(Resources.Load(szPath_), _Parent);
         obj_.SetActive(true);
         Bubble bubble_ = obj_.GetComponent<Bubble>();
-        if (bubble_ == null)
-        {
-            bubble_ = (Bubble)obj_.AddComponent(GetBubbleClass(szPath_));
-        }
-        obj_.tag = "Bubble";
         obj_.transform.localScale = Vector3.one;
         obj_.transform.position = _vPosition;
         bubble_.SetBubbleType(_Type);
