@@ -115,11 +115,7 @@ public class GameManager : MonoBehaviour
         int nBackground_ = Stage.GetStageBG(GlobalData.nCurrentLevel);
         if (nBackground_ >= 0 && nBackground_ < sprBackgroundImage.Length)
         {
-            GameObject objBackground_ = FindOrMake("-Map_Background");
-            Image imgBackground_ = objBackground_.GetComponent<Image>();
-            if (imgBackground_ == null)
-                imgBackground_ = objBackground_.AddComponent<Image>();
-            imgBackground_.sprite = sprBackgroundImage[nBackground_];
+            GameObject.Find("-Map_Background").GetComponent<Image>().sprite = sprBackgroundImage[nBackground_];
         }
 
         PlayerPrefs.SetInt("GameLoading", 1);
@@ -128,40 +124,23 @@ public class GameManager : MonoBehaviour
         CheckTutorial();
     }
 
-    GameObject FindOrMake(string _szName)
-    {
-        GameObject obj_ = GameObject.Find(_szName);
-        if (obj_ == null)
-        {
-            obj_ = new GameObject(_szName);
-            obj_.transform.SetParent(GlobalData.canvasGameUI.transform, false);
-        }
-        return obj_;
-    }
-
     void InitGlobalData()
     {
         GlobalData.canvasGameUI = GameObject.Find("-GameUI");
-        if (GlobalData.canvasGameUI == null)
-        {
-            GlobalData.canvasGameUI = new GameObject("-GameUI");
-            GlobalData.canvasGameUI.transform.position = new Vector3(360f, 640f, 0f);
-            GlobalData.canvasGameUI.GetComponent<RectTransform>().sizeDelta = new Vector2(720f, 1280f);
-        }
 
-        GlobalData.objGameUIMapFixed = FindOrMake("-MapFixed");
-        GlobalData.objGameUIBubbleBack = FindOrMake("-BubbleBack");
-        GlobalData.objGameUIBubble = FindOrMake("-Bubble");
-        GlobalData.objGameUIBubbleFront = FindOrMake("-BubbleFront");
-        GlobalData.objGameUIBubbleEffect2 = FindOrMake("-BubbleEffect2");
-        GlobalData.objGameUIPopBubble = FindOrMake("-PopBubble");
-        GlobalData.objGameUIScoreEffect = FindOrMake("-ScoreEffect");
-        GlobalData.objGameUISkillEffect = FindOrMake("-SkillEffect");
-        GlobalData.objJellyfishUI = FindOrMake("-JellyfishUI");
-        GlobalData.objGameUIBubbleTutorial = FindOrMake("-BubbleTutorial");
-        GlobalData.objTutorialBoxUI = FindOrMake("-TutorialBoxUI");
-        GlobalData.objPlayerCharactor = FindOrMake("-PlayerCharactor");
-        GlobalData.objGameUICatapult = FindOrMake("-Catapult");
+        GlobalData.objGameUIMapFixed = GameObject.Find("-MapFixed");
+        GlobalData.objGameUIBubbleBack = GameObject.Find("-BubbleBack");
+        GlobalData.objGameUIBubble = GameObject.Find("-Bubble");
+        GlobalData.objGameUIBubbleFront = GameObject.Find("-BubbleFront");
+        GlobalData.objGameUIBubbleEffect2 = GameObject.Find("-BubbleEffect2");
+        GlobalData.objGameUIPopBubble = GameObject.Find("-PopBubble");
+        GlobalData.objGameUIScoreEffect = GameObject.Find("-ScoreEffect");
+        GlobalData.objGameUISkillEffect = GameObject.Find("-SkillEffect");
+        GlobalData.objJellyfishUI = GameObject.Find("-JellyfishUI");
+        GlobalData.objGameUIBubbleTutorial = GameObject.Find("-BubbleTutorial");
+        GlobalData.objTutorialBoxUI = GameObject.Find("-TutorialBoxUI");
+        GlobalData.objPlayerCharactor = GameObject.Find("-PlayerCharactor");
+        GlobalData.objGameUICatapult = GameObject.Find("-Catapult");
     }
 
     void CheckTutorial()
