@@ -127,8 +127,3 @@ namespace UnityEngine.Purchasing.MiniJSON
 {
     public static class Json { }
 }
-
-namespace Stores
-{
-    public static class StoreNames { public const string GooglePlay = "GooglePlay"; }
-}
