@@ -142,8 +142,8 @@ public class GameJobTests
                 "touch 108 854", "release 108 854", "wait 3", "show");
             Assert.Contains("txtStage \"8\"", Play.Shows(sz)[0]);
             Assert.Equal(2, Regex.Matches(Play.Shows(sz)[0], "Bubble_Blackhole2 \\[BubbleBlackhole\\]").Count);
-            Assert.Equal(1, Regex.Matches(Play.Shows(sz)[1], "Bubble_Blackhole2 \\[BubbleBlackhole\\]").Count);
-            Assert.Equal(1, Regex.Matches(Play.Shows(sz)[1], "Bubble_Blackhole1 \\[BubbleBlackhole\\]").Count);   // it swallowed the shot
+            Assert.Single(Regex.Matches(Play.Shows(sz)[1], "Bubble_Blackhole2 \\[BubbleBlackhole\\]"));
+            Assert.Single(Regex.Matches(Play.Shows(sz)[1], "Bubble_Blackhole1 \\[BubbleBlackhole\\]"));   // it swallowed the shot
             Assert.Contains("score 0  shots 21 ", Play.Shows(sz)[1]);
             Assert.Equal(Regex.Matches(Play.Shows(sz)[0], "\\[Bubble\\]").Count, Regex.Matches(Play.Shows(sz)[1], "\\[Bubble\\]").Count);
             Assert.DoesNotContain("\n! ", sz);

@@ -170,4 +170,21 @@ public class GameRuleTests
         }
         Assert.Equal(4, nContinues);                                           // 100+150+200+300 = 750 of 1000; 500 is too much
     }
+
+    [Fact]
+    public void AResultBoxOpensOnlyWhenTheGaugePassesItsMark()
+    {
+        foreach (int nStart in new[] { 0, 9 })   // the first box opens at 10
+        {
+            Board(TOP);
+            User.SAVE_DATA.nResultBoxGage = nStart;
+            Stage.SAVE_DATA.save_score[0] = 0;              // a first clear: the whole gauge counts
+            PlayerManager.Instance.AddResultBoxGage(5);   // five bubbles dropped this stage
+            Popup.Make<PopupStageClear>("PopupStageClear").Show(GlobalData.canvasGameUI.GetComponent<RectTransform>(), 1, 600, null, null, null);
+            Engine.Run(6f);
+            Assert.Equal(nStart + 5, User.SAVE_DATA.nResultBoxGage);
+            Assert.Equal(nStart == 9, UnityEngine.Object.FindObjectOfType<PopupResultbox>() != null);
+            Assert.Empty(Engine.Errors);
+        }
+    }
 }
