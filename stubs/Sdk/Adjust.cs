@@ -9,10 +9,8 @@ namespace com.adjust.sdk
         public string eventToken { get; private set; }
         public double? revenue { get; private set; }
         public string currency { get; private set; }
-        public string transactionId { get; private set; }
         public AdjustEvent(string eventToken) { this.eventToken = eventToken; }
         public void setRevenue(double amount, string currency) { revenue = amount; this.currency = currency; }
-        public void setTransactionId(string transactionId) { this.transactionId = transactionId; }
     }
 
     public static class Adjust

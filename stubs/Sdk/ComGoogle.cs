@@ -13,9 +13,5 @@ namespace Com.Google.Android.Gms.Games.Stats
 
 namespace FiniteStateMachine.StateMachine
 {
-    public class StateMapping
-    {
-        public object state;
-        public StateMapping(object state) { this.state = state; }
-    }
+    public class StateMapping { }
 }

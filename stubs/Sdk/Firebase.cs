@@ -38,7 +38,6 @@ namespace Firebase.RemoteConfig
         private readonly string szValue;
         internal ConfigValue(string _szValue) { szValue = _szValue; }
         public string StringValue { get { return szValue ?? string.Empty; } }
-        public long LongValue { get { long n; long.TryParse(szValue, out n); return n; } }
     }
 
     // No server here: fetching succeeds with nothing new, so values stay the defaults.

@@ -102,7 +102,6 @@ namespace UnityEngine.Networking
         }
 
         public bool isDone { get { return fetch != null && fetch.bDone; } }
-        public long responseCode { get { return isDone ? fetch.nCode : 0; } }
         public string error { get { return isDone ? fetch.szError : null; } }
         public void Dispose() { }
     }

@@ -93,8 +93,6 @@ namespace GooglePlayGames
             if (callback != null) callback(bAuthenticated);
         }
 
-        public long GetScore(string board) { long n; dicScore.TryGetValue(board, out n); return n; }
-
         public void ReportProgress(string achievementId, double progress, Action<bool> callback)
         {
             if (bAuthenticated && progress >= 100.0)

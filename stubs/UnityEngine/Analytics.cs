@@ -5,17 +5,15 @@ using System.Linq;
 
 namespace UnityEngine.Analytics;
 
-public enum AnalyticsResult { Ok, NotInitialized, AnalyticsDisabled, TooManyItems, SizeLimitReached, TooManyRequests, InvalidData, UnsupportedPlatform }
+public enum AnalyticsResult { Ok }
 
 public static class Analytics
 {
-    public static AnalyticsResult CustomEvent(string s) => CustomEvent(s, null);
     public static AnalyticsResult CustomEvent(string s, IDictionary<string, object> d)
     {
         Engine.Calls.Add("Analytics.CustomEvent " + s + (d == null ? "" : " " + string.Join(",", d.Select(kv => kv.Key + "=" + kv.Value))));
         return AnalyticsResult.Ok;
     }
-    public static AnalyticsResult Transaction(string id, decimal amount, string currency) => Transaction(id, amount, currency, null, null);
     public static AnalyticsResult Transaction(string id, decimal amount, string currency, string receipt, string signature, bool bIAPRouter = false)
     {
         Engine.Calls.Add("Analytics.Transaction " + id + " " + amount.ToString(CultureInfo.InvariantCulture) + " " + currency);

@@ -1,4 +1,4 @@
-// Stands in for Unity's player loop: scenes, lifecycle messages, coroutines, Invoke, Destroy, Time and Input (plus the contract's Engine API).
+// Stands in for Unity's player loop: scenes, lifecycle messages, coroutines, Destroy, Time and Input (plus the contract's Engine API).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,13 +19,11 @@ public static class Engine
     public static List<string> Calls = new();
     public static List<Exception> Errors = new();   // exceptions thrown by game code in messages/coroutines (logged, play goes on as in Unity)
 
-    internal class Call { public MonoBehaviour mb; public string szMethod; public double dDue; public float fRate; }
     internal static Dictionary<string, Action> dBuilders = new();
     internal static List<SceneData> aScenes = new();
     internal static SceneData sdActive, sdBuild, sdDdol = new SceneData { szName = "DontDestroyOnLoad", nHandle = -1 };
     internal static List<MonoBehaviour> aBehaviours = new();
     internal static List<Coroutine> aRoutines = new();
-    internal static List<Call> aInvokes = new();
     internal static List<(Object o, double dDue)> aKills = new List<(Object, double)>();
     internal static List<SceneOp> aOps = new();
     static Stack<List<(Component c, bool bFill)>> stDefer = new Stack<List<(Component, bool)>>();
@@ -51,16 +49,8 @@ public static class Engine
             var mb = aBehaviours[i];
             if (!mb.bStarted && mb.bAwake && Live(mb) && !mb.bDying && !mb.go.bDying) { mb.bStarted = true; Send(mb, START); }
         }
-        Each(FIXED); Each(UPDATE);
+        Each(UPDATE);
         RunRoutines(false);
-        foreach (var c in aInvokes.Where(x => x.dDue <= dTime + 1e-6).ToList())
-        {
-            if (!aInvokes.Contains(c)) continue;
-            if (c.fRate > 0) c.dDue += c.fRate; else aInvokes.Remove(c);
-            if (c.mb.bDead) { aInvokes.Remove(c); continue; }
-            try { FindMethod(c.mb.GetType(), c.szMethod)?.Invoke(c.mb, null); } catch (TargetInvocationException ex) { Report(ex.InnerException); }
-        }
-        Each(LATE);
         RunRoutines(true);
         for (int n = 0; n < 10; n++)
         {
@@ -74,13 +64,13 @@ public static class Engine
         Input.EndFrame();
     }
 
-    // Clears every scene and object (with OnDisable/OnDestroy), time, queues, logs, PlayerPrefs cache and Resources cache. Registered scenes stay.
+    // Clears every scene and object (with OnDestroy), time, queues, logs, PlayerPrefs cache and Resources cache. Registered scenes stay.
     public static void Reset()
     {
         aOps.Clear();
         foreach (var g in Roots()) Kill(g);
         aScenes.Clear(); sdDdol.aRoots.Clear(); sdActive = sdBuild = null;
-        aBehaviours.Clear(); aRoutines.Clear(); aInvokes.Clear(); aKills.Clear(); stDefer.Clear();
+        aBehaviours.Clear(); aRoutines.Clear(); aKills.Clear(); stDefer.Clear();
         dTime = dUnscaled = 0; nFrame = 0; Time.timeScale = 1; bQuit = false;
         Calls.Clear(); Errors.Clear(); Resources.dCache.Clear(); PlayerPrefs.szPath = null; Input.Clear();
         Random.InitState(12345);
@@ -89,8 +79,8 @@ public static class Engine
     internal static void Report(Exception ex) { Errors.Add(ex); Console.Error.WriteLine("Exception: " + ex); }
 
     // ---- messages
-    const int AWAKE = 0, ONENABLE = 1, START = 2, UPDATE = 3, LATE = 4, FIXED = 5, ONDISABLE = 6, ONDESTROY = 7;
-    static readonly string[] aMsgNames = { "Awake", "OnEnable", "Start", "Update", "LateUpdate", "FixedUpdate", "OnDisable", "OnDestroy" };
+    const int AWAKE = 0, ONENABLE = 1, START = 2, UPDATE = 3, ONDESTROY = 4;
+    static readonly string[] aMsgNames = { "Awake", "OnEnable", "Start", "Update", "OnDestroy" };
     static Dictionary<Type, MethodInfo[]> dMsgs = new();
     internal static MethodInfo FindMethod(Type t, string szName, bool bArg = false)
     {
@@ -129,7 +119,7 @@ public static class Engine
     }
     static void Sleep(MonoBehaviour mb)
     {
-        if (mb.bOn) { mb.bOn = false; Send(mb, ONDISABLE); }
+        mb.bOn = false;
     }
     internal static void ActiveChanged(GameObject go, bool bOn)
     {
@@ -348,7 +338,6 @@ public static class Engine
                     var nl = (IList)Activator.CreateInstance(v.GetType());
                     foreach (var e in list) nl.Add(e is Object eo && map.TryGetValue(eo, out var m3) ? m3 : e);
                     r = nl; break;
-                case Events.UnityEventBase _: r = Activator.CreateInstance(v.GetType()); break;
                 default:
                     if (v.GetType().Assembly == typeof(object).Assembly || !v.GetType().IsDefined(typeof(SerializableAttribute), false)) continue;
                     r = miClone.Invoke(v, null); break;
@@ -388,7 +377,6 @@ public static class Engine
             Sleep(mb);
             if (mb.bAwake) Send(mb, ONDESTROY);
             StopRoutines(mb);
-            aInvokes.RemoveAll(x => x.mb == mb);
         }
         c.bDead = true;
     }
@@ -494,7 +482,6 @@ public class YieldInstruction { }
 public sealed class WaitForSeconds : YieldInstruction { internal float fSeconds; public WaitForSeconds(float f) => fSeconds = f; }
 public sealed class WaitForSecondsRealtime : YieldInstruction { internal float fSeconds; public WaitForSecondsRealtime(float f) => fSeconds = f; }
 public sealed class WaitForEndOfFrame : YieldInstruction { }
-public sealed class WaitForFixedUpdate : YieldInstruction { }
 public abstract class CustomYieldInstruction : IEnumerator
 {
     public abstract bool keepWaiting { get; }
@@ -502,8 +489,6 @@ public abstract class CustomYieldInstruction : IEnumerator
     public bool MoveNext() => keepWaiting;
     public virtual void Reset() { }
 }
-public sealed class WaitUntil : CustomYieldInstruction { readonly Func<bool> f; public WaitUntil(Func<bool> f) => this.f = f; public override bool keepWaiting => !f(); }
-public sealed class WaitWhile : CustomYieldInstruction { readonly Func<bool> f; public WaitWhile(Func<bool> f) => this.f = f; public override bool keepWaiting => f(); }
 public sealed class Coroutine : YieldInstruction
 {
     internal MonoBehaviour mb; internal IEnumerator root; internal Stack<IEnumerator> st = new();
@@ -514,23 +499,16 @@ public class AsyncOperation : YieldInstruction
     public bool isDone { get; internal set; }
     public float progress { get; internal set; }
     public bool allowSceneActivation { get; set; } = true;
-    public int priority { get; set; }
-    public event Action<AsyncOperation> completed;
-    internal void Finish() { isDone = true; progress = 1; completed?.Invoke(this); }
+    internal void Finish() { isDone = true; progress = 1; }
 }
 internal sealed class SceneOp : AsyncOperation { public string szName; public bool bLoad; public LoadSceneMode eMode; }
 
 public static class Time
 {
     public static float timeScale { get; set; } = 1;
-    public static float time => (float)Engine.dTime;
     public static float deltaTime => Engine.FRAME * timeScale;
     public static float unscaledDeltaTime => Engine.FRAME;
-    public static float unscaledTime => (float)Engine.dUnscaled;
     public static float realtimeSinceStartup => (float)Engine.dUnscaled;
-    public static float timeSinceLevelLoad => (float)Engine.dTime;
-    public static float fixedDeltaTime { get; set; } = Engine.FRAME;
-    public static int frameCount => Engine.nFrame;
 }
 
 public static class Input
@@ -543,10 +521,6 @@ public static class Input
     public static bool GetMouseButton(int n) => n == 0 && bHeld;
     public static bool GetMouseButtonUp(int n) => n == 0 && bUp;
     public static bool GetKeyDown(KeyCode k) => hKeys.Contains(k);
-    public static bool GetKeyUp(KeyCode k) => hKeys.Contains(k);
-    public static bool GetKey(KeyCode k) => hKeys.Contains(k);
-    public static bool anyKeyDown => bDown || hKeys.Count > 0;
-    public static int touchCount => bHeld || bUp ? 1 : 0;
     // Fed by the host: each Down/Up/key flag holds during the next frame only.
     public static void Press(Vector2 p) { mousePosition = p; bHeld = true; bDownQ = true; }
     public static void Move(Vector2 p) => mousePosition = p;

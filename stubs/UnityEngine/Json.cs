@@ -22,7 +22,6 @@ public static class JsonUtility
     }
     public static T FromJson<T>(string s) => (T)FromJson(s, typeof(T));
     public static object FromJson(string s, Type t) => Read(s, Activator.CreateInstance(t, true));
-    public static void FromJsonOverwrite(string s, object o) => Read(s, o);
 
     static object Read(string s, object o)
     {

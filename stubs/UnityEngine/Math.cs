@@ -10,19 +10,11 @@ public struct Vector2
     public float x, y;
     public Vector2(float x, float y) { this.x = x; this.y = y; }
     public static Vector2 zero => new Vector2(0, 0);
-    public static Vector2 one => new Vector2(1, 1);
     public static Vector2 up => new Vector2(0, 1);
-    public static Vector2 down => new Vector2(0, -1);
-    public static Vector2 left => new Vector2(-1, 0);
-    public static Vector2 right => new Vector2(1, 0);
     public float sqrMagnitude => x * x + y * y;
     public float magnitude => MathF.Sqrt(sqrMagnitude);
     public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-    public void Normalize() => this = normalized;
     public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
-    public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
-    public static Vector2 Lerp(Vector2 a, Vector2 b, float t) => a + (b - a) * Mathf.Clamp01(t);
-    public static Vector2 Reflect(Vector2 d, Vector2 n) => d - 2 * Dot(d, n) * n;
     public static Vector2 MoveTowards(Vector2 a, Vector2 b, float f)
     {
         Vector2 d = b - a; float m = d.magnitude;
@@ -30,7 +22,6 @@ public struct Vector2
     }
     public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
     public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-    public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
     public static Vector2 operator *(Vector2 a, float f) => new Vector2(a.x * f, a.y * f);
     public static Vector2 operator *(float f, Vector2 a) => a * f;
     public static Vector2 operator /(Vector2 a, float f) => new Vector2(a.x / f, a.y / f);
@@ -51,25 +42,14 @@ public struct Vector3
     public static Vector3 zero => new Vector3(0, 0, 0);
     public static Vector3 one => new Vector3(1, 1, 1);
     public static Vector3 up => new Vector3(0, 1, 0);
-    public static Vector3 down => new Vector3(0, -1, 0);
-    public static Vector3 left => new Vector3(-1, 0, 0);
     public static Vector3 right => new Vector3(1, 0, 0);
     public static Vector3 forward => new Vector3(0, 0, 1);
     public static Vector3 back => new Vector3(0, 0, -1);
     public float sqrMagnitude => x * x + y * y + z * z;
     public float magnitude => MathF.Sqrt(sqrMagnitude);
     public Vector3 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
-    public void Normalize() => this = normalized;
-    public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
     public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
-    public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
     public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-    public static Vector3 Reflect(Vector3 d, Vector3 n) => d - 2 * Dot(d, n) * n;
-    public static float Angle(Vector3 a, Vector3 b)
-    {
-        float m = MathF.Sqrt(a.sqrMagnitude * b.sqrMagnitude);
-        return m < 1e-15f ? 0 : MathF.Acos(Mathf.Clamp(Dot(a, b) / m, -1, 1)) * Mathf.Rad2Deg;
-    }
     public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
     public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) => a + (b - a) * t;
     public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
@@ -83,19 +63,10 @@ public struct Vector3
         Vector3 rel = (nb - na * d).normalized;
         return (na * MathF.Cos(fAng * t) + rel * MathF.Sin(fAng * t)) * Mathf.Lerp(ma, mb, t);
     }
-    public static Vector3 MoveTowards(Vector3 a, Vector3 b, float f)
-    {
-        Vector3 d = b - a; float m = d.magnitude;
-        return m <= f || m == 0 ? b : a + d / m * f;
-    }
     public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
     public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-    public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
     public static Vector3 operator *(Vector3 a, float f) => new Vector3(a.x * f, a.y * f, a.z * f);
-    public static Vector3 operator *(float f, Vector3 a) => a * f;
     public static Vector3 operator /(Vector3 a, float f) => new Vector3(a.x / f, a.y / f, a.z / f);
-    public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 9.99999944E-11f;
-    public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
     public override bool Equals(object o) => o is Vector3 v && v.x == x && v.y == y && v.z == z;
     public override int GetHashCode() => HashCode.Combine(x, y, z);
     public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
@@ -114,34 +85,11 @@ public struct Quaternion
         return new Quaternion(axis.x * s, axis.y * s, axis.z * s, MathF.Cos(h));
     }
     public static Quaternion Euler(float x, float y, float z) => AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
-    public static Quaternion Euler(Vector3 v) => Euler(v.x, v.y, v.z);
     public static Quaternion Inverse(Quaternion q)
     {
         float n = q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w;
         return n == 0 ? identity : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
     }
-    public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-    {
-        t = Mathf.Clamp01(t);
-        if (a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-        var q = new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t);
-        float m = MathF.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
-        return new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
-    }
-    public Vector3 eulerAngles
-    {
-        get
-        {
-            float m02 = 2 * (x * z + w * y), m12 = 2 * (y * z - w * x), m22 = 1 - 2 * (x * x + y * y);
-            float m10 = 2 * (x * y + w * z), m11 = 1 - 2 * (x * x + z * z), m20 = 2 * (x * z - w * y), m00 = 1 - 2 * (y * y + z * z);
-            float ex = MathF.Asin(Mathf.Clamp(-m12, -1, 1)), ey, ez;
-            if (MathF.Abs(m12) < 0.9999f) { ey = MathF.Atan2(m02, m22); ez = MathF.Atan2(m10, m11); }
-            else { ey = MathF.Atan2(-m20, m00); ez = 0; }
-            return new Vector3(Deg(ex), Deg(ey), Deg(ez));
-        }
-        set => this = Euler(value);
-    }
-    static float Deg(float r) => Mathf.Repeat(r * Mathf.Rad2Deg, 360);
     public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
         a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
         a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
@@ -155,8 +103,6 @@ public struct Quaternion
             (xy + wz) * v.x + (1 - (xx + zz)) * v.y + (yz - wx) * v.z,
             (xz - wy) * v.x + (yz + wx) * v.y + (1 - (xx + yy)) * v.z);
     }
-    public static bool operator ==(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w > 0.999999f;
-    public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
     public override bool Equals(object o) => o is Quaternion q && q.x == x && q.y == y && q.z == z && q.w == w;
     public override int GetHashCode() => HashCode.Combine(x, y, z, w);
     public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
@@ -168,18 +114,6 @@ public struct Color
     public float r, g, b, a;
     public Color(float r, float g, float b, float a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
     public static Color white => new Color(1, 1, 1);
-    public static Color black => new Color(0, 0, 0);
-    public static Color clear => new Color(0, 0, 0, 0);
-    public static Color red => new Color(1, 0, 0);
-    public static Color yellow => new Color(1, 0.92156863f, 0.015686275f);
-    public static Color gray => new Color(0.5f, 0.5f, 0.5f);
-    public static Color Lerp(Color x, Color y, float t)
-    {
-        t = Mathf.Clamp01(t);
-        return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
-    }
-    public static Color operator *(Color c, float f) => new Color(c.r * f, c.g * f, c.b * f, c.a * f);
-    public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
     public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
     public static bool operator !=(Color x, Color y) => !(x == y);
     public override bool Equals(object o) => o is Color c && c == this;
@@ -189,39 +123,19 @@ public struct Color
 
 public static class Mathf
 {
-    public const float PI = MathF.PI, Infinity = float.PositiveInfinity, NegativeInfinity = float.NegativeInfinity;
-    public const float Deg2Rad = MathF.PI / 180f, Rad2Deg = 180f / MathF.PI, Epsilon = float.Epsilon;
+    public const float Deg2Rad = MathF.PI / 180f, Rad2Deg = 180f / MathF.PI;
     public static float Abs(float f) => Math.Abs(f);
     public static int Abs(int n) => Math.Abs(n);
-    public static float Min(float a, float b) => a < b ? a : b;
-    public static int Min(int a, int b) => a < b ? a : b;
     public static float Max(float a, float b) => a > b ? a : b;
     public static int Max(int a, int b) => a > b ? a : b;
     public static float Clamp(float f, float lo, float hi) => f < lo ? lo : f > hi ? hi : f;
     public static int Clamp(int n, int lo, int hi) => n < lo ? lo : n > hi ? hi : n;
     public static float Clamp01(float f) => Clamp(f, 0, 1);
     public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-    public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
-    public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0;
-    public static float MoveTowards(float a, float b, float d) => Math.Abs(b - a) <= d ? b : a + Math.Sign(b - a) * d;
     public static float Sqrt(float f) => MathF.Sqrt(f);
-    public static float Pow(float f, float p) => MathF.Pow(f, p);
-    public static float Sin(float f) => MathF.Sin(f);
-    public static float Cos(float f) => MathF.Cos(f);
-    public static float Tan(float f) => MathF.Tan(f);
-    public static float Asin(float f) => MathF.Asin(f);
-    public static float Acos(float f) => MathF.Acos(f);
-    public static float Atan(float f) => MathF.Atan(f);
     public static float Atan2(float y, float x) => MathF.Atan2(y, x);
     public static float Sign(float f) => f >= 0 ? 1 : -1;
-    public static float Round(float f) => MathF.Round(f);
     public static int RoundToInt(float f) => (int)MathF.Round(f);
-    public static float Floor(float f) => MathF.Floor(f);
-    public static int FloorToInt(float f) => (int)MathF.Floor(f);
-    public static float Ceil(float f) => MathF.Ceiling(f);
-    public static int CeilToInt(float f) => (int)MathF.Ceiling(f);
-    public static float Repeat(float t, float len) => Clamp(t - MathF.Floor(t / len) * len, 0, len);
-    public static bool Approximately(float a, float b) => Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), 1.1754944E-38f * 8);
 }
 
 public static class Random

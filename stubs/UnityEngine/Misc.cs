@@ -8,7 +8,7 @@ using System.Text.Json;
 
 namespace UnityEngine;
 
-public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+public enum RuntimePlatform { OSXPlayer = 1, IPhonePlayer = 8, Android = 11 }
 public enum SystemLanguage
 {
     Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish,
@@ -16,20 +16,11 @@ public enum SystemLanguage
     Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian,
     Vietnamese, ChineseSimplified, ChineseTraditional, Unknown
 }
-public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Menu = 319, Mouse0 = 323 }
+public enum KeyCode { Escape = 27 }
 
 [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)] public sealed class RequireComponent : Attribute { public RequireComponent(Type t, Type t2 = null) { } }
-[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class PropertyAttribute : Attribute { }
-public sealed class HeaderAttribute : PropertyAttribute { public HeaderAttribute(string s) { } }
-public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string s) { } }
-public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute(float f = 8) { } }
-public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float lo, float hi) { } }
-public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute(int lo = 3, int hi = 3) { } }
 
 public static class Application
 {
@@ -38,13 +29,10 @@ public static class Application
     public static SystemLanguage systemLanguage =>
         Enum.TryParse(Environment.GetEnvironmentVariable("WHALE_LANGUAGE"), true, out SystemLanguage l) ? l : SystemLanguage.English;
     public static bool isPlaying => true;
-    public static bool isEditor => false;
     public static int targetFrameRate { get; set; } = -1;
-    public static bool runInBackground { get; set; }
     public static string identifier => "com.example.whaleshooter";
     public static string productName => "Whale Shooter";
     public static string version => "1.0.0";
-    public static NetworkReachability internetReachability => NetworkReachability.ReachableViaLocalAreaNetwork;
     public static string persistentDataPath
     {
         get
@@ -74,23 +62,11 @@ public static class SystemInfo
 {
     public static string deviceModel => "WhaleHost";
     public static string operatingSystem => "Android OS 10 / API-29 (stand-in)";
-    public static string deviceUniqueIdentifier => "00000000000000000000000000000000";
 }
 
 public static class Debug
 {
-    static readonly bool bLog = (Environment.GetEnvironmentVariable("WHALE_DEBUG") ?? "0") != "0";
-    public static bool isDebugBuild => false;
-    public static void Log(object o) { if (bLog) Console.Error.WriteLine(o); }
-    public static void Log(object o, Object ctx) => Log(o);
-    public static void LogFormat(string f, params object[] a) => Log(string.Format(f, a));
-    public static void LogWarning(object o) => Log(o);
-    public static void LogWarning(object o, Object ctx) => Log(o);
     public static void LogError(object o) => Console.Error.WriteLine("Error: " + o);
-    public static void LogError(object o, Object ctx) => LogError(o);
-    public static void LogErrorFormat(string f, params object[] a) => LogError(string.Format(f, a));
-    public static void LogException(Exception e) => LogError(e);
-    public static void Assert(bool b, object o = null) { if (!b) LogError("Assertion failed " + o); }
 }
 
 // A JSON file playerprefs.json under Application.persistentDataPath, read at first use, written on every Set.
@@ -121,14 +97,9 @@ public static class PlayerPrefs
         Save();
     }
     public static int GetInt(string k, int d = 0) => S.ints.TryGetValue(k, out var v) ? v : d;
-    public static float GetFloat(string k, float d = 0) => S.floats.TryGetValue(k, out var v) ? v : d;
     public static string GetString(string k, string d = "") => S.strings.TryGetValue(k, out var v) ? v : d;
     public static void SetInt(string k, int v) => Put(S.ints, k, v);
-    public static void SetFloat(string k, float v) => Put(S.floats, k, v);
     public static void SetString(string k, string v) => Put(S.strings, k, v ?? "");
-    public static bool HasKey(string k) => S.ints.ContainsKey(k) || S.floats.ContainsKey(k) || S.strings.ContainsKey(k);
-    public static void DeleteKey(string k) { var s = S; s.ints.Remove(k); s.floats.Remove(k); s.strings.Remove(k); Save(); }
-    public static void DeleteAll() { st = new Store(); Save(); }
     public static void Save() { var s = S; File.WriteAllText(szPath, JsonSerializer.Serialize(s, new JsonSerializerOptions { WriteIndented = true })); }
 }
 
@@ -141,7 +112,6 @@ public static class Resources
     static readonly string[] aExt = { "", ".txt", ".csv", ".xml", ".json", ".bytes" };
 
     public static Object Load(string path) => Load(path, null);
-    public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
     public static Object Load(string path, Type t)
     {
         string key = path + "|" + t;
@@ -261,17 +231,11 @@ public class TextAsset : Object
 {
     internal byte[] aBytes;
     public string text { get; }
-    public byte[] bytes => aBytes ?? System.Text.Encoding.UTF8.GetBytes(text);
-    public TextAsset() : this("") { }
     public TextAsset(string s) => text = s;
     public override string ToString() => text;
 }
-public class Texture : Object { public int width = 100, height = 100; }
-public class Texture2D : Texture { }
-public class Material : Object { }
 public class Sprite : Object
 {
-    public Texture2D texture;
     public Rect rect => new Rect(0, 0, 100, 100);
 }
 public class Font : Object

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine;
 
@@ -15,7 +14,6 @@ public class Object
     public override string ToString() => name + " (" + GetType().FullName + ")";
     public override bool Equals(object o) => ReferenceEquals(this, o) || (o == null && bDead);
     public override int GetHashCode() => base.GetHashCode();
-    public int GetInstanceID() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
     static bool Dead(Object o) => o is null || o.bDead;
     public static bool operator ==(Object a, Object b) => Dead(a) || Dead(b) ? Dead(a) && Dead(b) : ReferenceEquals(a, b);
     public static bool operator !=(Object a, Object b) => !(a == b);
@@ -24,7 +22,6 @@ public class Object
     public static void Destroy(Object o) => Engine.Destroy(o, 0f);
     public static void Destroy(Object o, float t) => Engine.Destroy(o, t);
     public static void DestroyImmediate(Object o) => Engine.Kill(o);
-    public static void DestroyImmediate(Object o, bool bAssets) => Engine.Kill(o);
     public static void DontDestroyOnLoad(Object o)
     {
         GameObject go = o is Component c ? c.gameObject : o as GameObject;
@@ -35,13 +32,9 @@ public class Object
     }
     public static Object FindObjectOfType(Type t) => Engine.FindAll(t, false, null).FirstOrDefault();
     public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-    public static Object[] FindObjectsOfType(Type t) => Engine.FindAll(t, false, null).ToArray();
-    public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindAll(typeof(T), false, null).Cast<T>().ToArray();
 
     public static Object Instantiate(Object o) => Engine.Clone(o, null, false);
     public static Object Instantiate(Object o, Transform parent) => Engine.Clone(o, parent, false);
-    public static Object Instantiate(Object o, Transform parent, bool bWorld) => Engine.Clone(o, parent, bWorld);
-    public static Object Instantiate(Object o, Vector3 pos, Quaternion rot) => Instantiate(o, pos, rot, null);
     public static Object Instantiate(Object o, Vector3 pos, Quaternion rot, Transform parent)
     {
         Object r = Engine.Clone(o, parent, true, true, pos, rot);
@@ -49,9 +42,7 @@ public class Object
     }
     public static T Instantiate<T>(T o) where T : Object => (T)Instantiate((Object)o);
     public static T Instantiate<T>(T o, Transform parent) where T : Object => (T)Instantiate((Object)o, parent);
-    public static T Instantiate<T>(T o, Transform parent, bool bWorld) where T : Object => (T)Instantiate((Object)o, parent, bWorld);
     public static T Instantiate<T>(T o, Vector3 pos, Quaternion rot) where T : Object => (T)Instantiate((Object)o, pos, rot, null);
-    public static T Instantiate<T>(T o, Vector3 pos, Quaternion rot, Transform parent) where T : Object => (T)Instantiate((Object)o, pos, rot, parent);
 }
 
 public class Component : Object
@@ -62,38 +53,23 @@ public class Component : Object
     public Transform transform => go?.transform;
     public string tag { get => go.tag; set => go.tag = value; }
     public override string name { get => go != null ? go.name : base.name; set { if (go != null) go.name = value; else base.name = value; } }
-    public bool CompareTag(string s) => go.tag == s;
     public T GetComponent<T>() => go.GetComponent<T>();
-    public Component GetComponent(Type t) => go.GetComponent(t);
-    public T[] GetComponents<T>() => go.GetComponents<T>();
-    public T GetComponentInChildren<T>(bool bAll = false) => go.GetComponentInChildren<T>(bAll);
     public T[] GetComponentsInChildren<T>(bool bAll = false) => go.GetComponentsInChildren<T>(bAll);
-    public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-    public void SendMessage(string m, object arg = null) => go.SendMessage(m, arg);
 }
 
 public class Behaviour : Component
 {
     internal bool bEnabled = true;
     public bool enabled { get => bEnabled; set { if (bEnabled == value) return; bEnabled = value; Engine.EnabledChanged(this); } }
-    public bool isActiveAndEnabled => bEnabled && go != null && go.activeInHierarchy;
 }
 
 public class MonoBehaviour : Behaviour
 {
     internal bool bAwake, bStarted, bOn;
     public Coroutine StartCoroutine(IEnumerator e) => Engine.StartRoutine(this, e);
-    public Coroutine StartCoroutine(string szMethod) => StartCoroutine((IEnumerator)Engine.FindMethod(GetType(), szMethod)?.Invoke(this, null));
     public void StopCoroutine(IEnumerator e) { foreach (var c in Engine.aRoutines) if (c.mb == this && c.root == e && e != null) c.bDone = true; }
-    public void StopCoroutine(Coroutine c) { if (c != null && c.mb == this) c.bDone = true; }
     public void StopAllCoroutines() => Engine.StopRoutines(this);
-    public void Invoke(string m, float t) => Engine.aInvokes.Add(new Engine.Call { mb = this, szMethod = m, dDue = Engine.dTime + t });
-    public void InvokeRepeating(string m, float t, float rate) => Engine.aInvokes.Add(new Engine.Call { mb = this, szMethod = m, dDue = Engine.dTime + t, fRate = rate });
-    public void CancelInvoke() => Engine.aInvokes.RemoveAll(c => c.mb == this);
-    public void CancelInvoke(string m) => Engine.aInvokes.RemoveAll(c => c.mb == this && c.szMethod == m);
-    public bool IsInvoking() => Engine.aInvokes.Any(c => c.mb == this);
-    public bool IsInvoking(string m) => Engine.aInvokes.Any(c => c.mb == this && c.szMethod == m);
-    public static void print(object o) => Debug.Log(o);
+    public void CancelInvoke() { }   // nothing in the game calls Invoke
 }
 
 public sealed class GameObject : Object
@@ -104,9 +80,7 @@ public sealed class GameObject : Object
     public string tag = "Untagged";
     public int layer;
 
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name) : this(name, true) { }
-    public GameObject(string name, params Type[] aTypes) : this(name, true) { foreach (var t in aTypes) AddComponent(t); }
     internal GameObject(string name, bool bRoot)
     {
         this.name = name;
@@ -116,7 +90,6 @@ public sealed class GameObject : Object
 
     public Transform transform => (Transform)aComps[0];
     public GameObject gameObject => this;
-    public Scene scene => new Scene { d = transform.root.gameObject.sd };
     public bool activeSelf => bActive;
     public bool activeInHierarchy
     {
@@ -128,7 +101,6 @@ public sealed class GameObject : Object
         }
     }
     internal bool InTemplate => transform.root.gameObject.bTemplate;
-    public bool CompareTag(string s) => tag == s;
 
     public void SetActive(bool v)
     {
@@ -149,24 +121,8 @@ public sealed class GameObject : Object
             return AddComponent(t);
         return null;
     }
-    public T[] GetComponents<T>() => aComps.Where(c => !c.bDead).OfType<T>().ToArray();
-    public T GetComponentInChildren<T>(bool bAll = false) => GetComponentsInChildren<T>(bAll).FirstOrDefault();
     public T[] GetComponentsInChildren<T>(bool bAll = false) =>
         Engine.Tree(this, bAll).SelectMany(g => g.aComps).Where(c => !c.bDead).OfType<T>().ToArray();
-    public T GetComponentInParent<T>()
-    {
-        for (Transform t = transform; t != null; t = t.m_parent)
-            foreach (var c in t.go.aComps) if (c is T r && !c.bDead) return r;
-        return default;
-    }
-    public void SendMessage(string m, object arg = null)
-    {
-        foreach (var c in aComps.ToArray())
-        {
-            var mi = Engine.FindMethod(c.GetType(), m, arg != null);
-            if (c is MonoBehaviour && mi != null) mi.Invoke(c, arg != null ? new[] { arg } : null);
-        }
-    }
 
     public static GameObject Find(string szName)
     {
@@ -184,6 +140,4 @@ public sealed class GameObject : Object
         return Engine.AllObjects(false).FirstOrDefault(g => g.name == szName);
     }
     public static GameObject[] FindGameObjectsWithTag(string s) => Engine.AllObjects(false).Where(g => g.tag == s).ToArray();
-    public static GameObject FindWithTag(string s) => Engine.AllObjects(false).FirstOrDefault(g => g.tag == s);
-    public static GameObject FindGameObjectWithTag(string s) => FindWithTag(s);
 }

@@ -11,14 +11,8 @@ public enum LoadSceneMode { Single, Additive }
 public struct Scene
 {
     internal SceneData d;
-    public string name => d?.szName;
     public bool isLoaded => d != null && d.bLoaded;
     public int handle => d?.nHandle ?? 0;
-    public int rootCount => d?.aRoots.Count ?? 0;
-    public bool IsValid() => d != null;
-    public GameObject[] GetRootGameObjects() => d?.aRoots.Where(g => !g.bDead).ToArray() ?? new GameObject[0];
-    public static bool operator ==(Scene a, Scene b) => a.d == b.d;
-    public static bool operator !=(Scene a, Scene b) => a.d != b.d;
     public override bool Equals(object o) => o is Scene s && s.d == d;
     public override int GetHashCode() => handle;
 }
@@ -27,9 +21,6 @@ public struct Scene
 // allowSceneActivation == false sits at progress 0.9 and holds back the ops behind it.
 public static class SceneManager
 {
-    public static int sceneCount => Engine.aScenes.Count;
-    public static Scene GetSceneAt(int i) => new Scene { d = Engine.aScenes[i] };
-    public static Scene GetActiveScene() => new Scene { d = Engine.sdActive };
     public static Scene GetSceneByName(string s) => new Scene { d = Engine.aScenes.FirstOrDefault(x => x.szName == s) };
     public static bool SetActiveScene(Scene s)
     {
@@ -38,7 +29,6 @@ public static class SceneManager
         return true;
     }
     public static void LoadScene(string s) => LoadSceneAsync(s, LoadSceneMode.Single);
-    public static void LoadScene(string s, LoadSceneMode m) => LoadSceneAsync(s, m);
     public static AsyncOperation LoadSceneAsync(string s) => LoadSceneAsync(s, LoadSceneMode.Single);
     public static AsyncOperation LoadSceneAsync(string s, LoadSceneMode m)
     {
@@ -52,5 +42,4 @@ public static class SceneManager
         Engine.aOps.Add(op);
         return op;
     }
-    public static AsyncOperation UnloadSceneAsync(Scene s) => UnloadSceneAsync(s.name);
 }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine;
 
-public enum Space { World, Self }
+public enum Space { Self }
 
 public class Transform : Component, IEnumerable
 {
@@ -15,9 +15,7 @@ public class Transform : Component, IEnumerable
     internal Quaternion qRot = Quaternion.identity;
 
     public Vector3 localPosition { get => vPos; set => vPos = value; }
-    public Quaternion localRotation { get => qRot; set => qRot = value; }
     public Vector3 localScale { get => vScale; set => vScale = value; }
-    public Vector3 localEulerAngles { get => qRot.eulerAngles; set => qRot = Quaternion.Euler(value); }
     public Vector3 position
     {
         get => m_parent == null ? vPos : m_parent.position + m_parent.rotation * Vector3.Scale(m_parent.lossyScale, vPos);
@@ -34,10 +32,7 @@ public class Transform : Component, IEnumerable
         get => m_parent == null ? qRot : m_parent.rotation * qRot;
         set => qRot = m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value;
     }
-    public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
     public Vector3 lossyScale => m_parent == null ? vScale : Vector3.Scale(m_parent.lossyScale, vScale);
-    public Vector3 up => rotation * Vector3.up;
-    public Vector3 right => rotation * Vector3.right;
 
     public Transform parent { get => m_parent; set => SetParent(value, true); }
     public Transform root { get { var t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
@@ -80,25 +75,15 @@ public class Transform : Component, IEnumerable
         }
         return t;
     }
-    public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
-    List<Transform> Sibs => m_parent != null ? m_parent.aKids : go.sd?.aRoots.ConvertAll(g => g.transform) ?? new List<Transform>();
-    public int GetSiblingIndex() => Sibs.IndexOf(this);
     public void SetSiblingIndex(int i)
     {
         if (m_parent == null) { if (go.sd == null) return; var l = go.sd.aRoots; l.Remove(go); l.Insert(Math.Clamp(i, 0, l.Count), go); }
         else { var l = m_parent.aKids; l.Remove(this); l.Insert(Math.Clamp(i, 0, l.Count), this); }
     }
     public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-    public void SetAsFirstSibling() => SetSiblingIndex(0);
-    public void DetachChildren() { foreach (var k in aKids.ToArray()) k.SetParent(null); }
     public void Rotate(Vector3 axis, float fAngle, Space s = Space.Self)
     {
         var q = Quaternion.AngleAxis(fAngle, axis);
-        if (s == Space.Self) qRot = qRot * q; else rotation = q * rotation;
-    }
-    public void Rotate(Vector3 vEuler, Space s = Space.Self)
-    {
-        var q = Quaternion.Euler(vEuler);
         if (s == Space.Self) qRot = qRot * q; else rotation = q * rotation;
     }
     public IEnumerator GetEnumerator() => aKids.ToArray().GetEnumerator();
@@ -128,7 +113,4 @@ public struct Rect
 {
     public float x, y, width, height;
     public Rect(float x, float y, float w, float h) { this.x = x; this.y = y; width = w; height = h; }
-    public float xMin => x; public float yMin => y; public float xMax => x + width; public float yMax => y + height;
-    public Vector2 center => new Vector2(x + width / 2, y + height / 2);
-    public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
 }
