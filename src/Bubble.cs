@@ -124,11 +124,6 @@ public class Bubble : MonoBehaviour
         return nRow;
     }
 
-    public int GetCol()
-    {
-        return nCol;
-    }
-
     public void SetOnGrid(bool _bOnGrid)
     {
         bOnGrid = _bOnGrid;

@@ -23,7 +23,6 @@ public class Catapult : MonoBehaviour
     private Vector2 vGuideDirection = Vector2.up;
     private List<Vector3> listLinePosition = new List<Vector3>();
     private List<Vector3> listPath = new List<Vector3>();
-    private int nGuideSnap = -1;
     private int nGuideContact = -1;
     private int nShotCount = 0;
 
@@ -174,7 +173,7 @@ public class Catapult : MonoBehaviour
         if (vDir_.y < MIN_DIRECTION_Y)
             vDir_ = new Vector2(Mathf.Sign(vDir_.x) * Mathf.Sqrt(1f - MIN_DIRECTION_Y * MIN_DIRECTION_Y), MIN_DIRECTION_Y);
         vGuideDirection = vDir_;
-        nGuideSnap = BubbleManager.Instance.TracePath(vShootPosition, vGuideDirection, GetGuideReflect(), listLinePosition, out nGuideContact);
+        BubbleManager.Instance.TracePath(vShootPosition, vGuideDirection, GetGuideReflect(), listLinePosition, out nGuideContact);
         return true;
     }
     #endregion

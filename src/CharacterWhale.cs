@@ -5,11 +5,9 @@ using UnityEngine.UI;
 public class CharacterWhale : MonoBehaviour
 {
     public Image imgCharacter;
-    private int nCostume;
 
     public void SetCostume(int _nCostume)
     {
-        nCostume = _nCostume;
         imgCharacter.sprite = (Sprite)Resources.Load("Sprites/Character/whale_" + _nCostume, typeof(Sprite));
     }
 }
