@@ -38,7 +38,7 @@ public class Jellyfish : MonoBehaviour
         for (int i = 0; i < objBubbleArray.Length; i++)
         {
             Bubble bubble = objBubbleArray[i].GetComponent<Bubble>();
-            if (bubble == null || bubble.GetOnGrid() || bubble.transform.parent == GlobalData.objGameUICatapult.transform)
+            if (bubble == null || bubble.GetOnGrid())   // the shot in flight: grid bubbles are on it, popped ones re-tagged
                 continue;
 
             if (Vector2.Distance(bubble.transform.position, transform.position) < HIT_DISTANCE)

@@ -187,4 +187,17 @@ public class GameRuleTests
             Assert.Empty(Engine.Errors);
         }
     }
+
+    [Fact]
+    public void AShotThroughAJellyfishAddsShots()
+    {
+        Board(TOP);
+        int nShots = Shots();
+        GameObject objJellyfish = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Character_new/cha_shrimp"), GlobalData.objJellyfishUI.transform);
+        objJellyfish.GetComponent<Jellyfish>().InitJellyfish(true);
+        Engine.Run(2.45f);                                  // it swims to the middle of the screen
+        Shoot(BubbleType.Red, 360, 1000);                   // straight up, through it
+        Assert.True(objJellyfish == null);
+        Assert.InRange(Shots(), nShots, nShots + 2);        // one shot spent, 1 to 3 given
+    }
 }
