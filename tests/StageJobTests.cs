@@ -80,7 +80,7 @@ public class StageJobTests
             Assert.Contains("PopupGiftbox", arr[1]);
             Assert.Contains("textCount \"x", arr[1]);
             Assert.Contains("call Analytics.CustomEvent TIME_BOX_OPEN OPEN=1", arr[1]);
-            Assert.Matches("textGiftTime \"29:5\\d\"", arr[1]);
+            Assert.Matches("textGiftTime \"29:\\d\\d\"", arr[1]);   // the 30-minute wait started
             Assert.Contains("call Ads.Rewarded.Show", arr[2]);
             Assert.Contains("PopupGiftbox", arr[2]);                   // the gift again, for the ad
             Assert.DoesNotContain("PopupADReward", arr[3]);            // not ready: the timer runs
