@@ -174,13 +174,15 @@ public static class Resources
                     aSizes.Add((b[0], int.Parse(b[1])));
                     break;
                 case "child":
+                case "hide": // hide <childpath>: a child that the prefab holds inactive until the game shows it
                 case "field": // field <name> <childpath>|@<prefab> [components]: the field gets that child (carrying the components) or prefab
                     var w = arg.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-                    string szPath = w[a[0] == "child" ? 0 : 1];
+                    string szPath = w[a[0] == "field" ? 1 : 0];
                     Transform tr = go.transform;
                     if (szPath[0] == '@') tr = ((GameObject)Load(szPath.Substring(1))).transform;
                     else foreach (var n in szPath.Split('/')) tr = tr.Find(n) ?? Engine.NewChild(n, tr, false);
                     if (a[0] == "field") aFields.Add((w[0], tr, w.Skip(2).Select(FindType).ToArray()));
+                    if (a[0] == "hide") tr.gameObject.SetActive(false);
                     break;
                 default: Debug.LogError(file + ": unknown line " + s); break;
             }
