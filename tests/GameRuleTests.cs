@@ -200,4 +200,21 @@ public class GameRuleTests
         Assert.True(objJellyfish == null);
         Assert.InRange(Shots(), nShots, nShots + 2);        // one shot spent, 1 to 3 given
     }
+
+    [Fact]
+    public void GrayBreaksBesideAPopChangeTurnsOctopusInksItsNeighbours()
+    {
+        Board(TOP + "Red Red Gray . . . Change . Yellow");
+        Bubble.BubbleColor eChange = BubbleManager.listColorGrid[1 * BubbleManager.nMaxCol + 6];
+        Shoot(BubbleType.Red, 180, 979);
+        Assert.Equal(".", Cell(1, 2));                                       // gray breaks with the reds beside it
+        Assert.Equal("Change", Cell(1, 6));
+        Assert.NotEqual(eChange, BubbleManager.listColorGrid[1 * BubbleManager.nMaxCol + 6]);   // a new colour each turn
+
+        Board(TOP + "OctopusRed Red . . . . . . .");
+        Shoot(BubbleType.Red, 180, 979);
+        Assert.Equal(".", Cell(1, 0));
+        Assert.Equal("InkBlue", Cell(0, 0));                                 // its spray turns the blues around it to ink
+        Assert.Equal("Blue", Cell(0, 9));
+    }
 }
