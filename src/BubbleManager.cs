@@ -283,44 +283,33 @@ public class BubbleManager : MonoBehaviour
 
     int FindHitCell(Vector2 _vPos)
     {
-        int nRow_ = Mathf.RoundToInt((GetRowY(0) - _vPos.y) / ROW_HEIGHT);
-        int nBest_ = -1;
-        float fBest_ = HIT_DISTANCE;
-        for (int nRow = nRow_ - 1; nRow <= nRow_ + 1; ++nRow)
-        {
-            for (int nCol = 0; nCol < nMaxCol; ++nCol)
-            {
-                if (!IsValidCell(nRow, nCol))
-                    continue;
-                int nIndex_ = nRow * nMaxCol + nCol;
-                if (listGrid[nIndex_] == null)
-                    continue;
-                float fDist_ = Vector2.Distance(_vPos, GetCellPosition(nIndex_));
-                if (fDist_ < fBest_)
-                {
-                    fBest_ = fDist_;
-                    nBest_ = nIndex_;
-                }
-            }
-        }
-        return nBest_;
+        return FindNearestCell(_vPos, 1, HIT_DISTANCE, n => listGrid[n] != null);
     }
 
     // 닿은 곳에서 가장 가까운 빈 칸 (0번 줄이거나 이웃에 버블이 있는 칸)
     int FindSnapCell(Vector2 _vPos)
     {
+        return FindNearestCell(_vPos, 2, float.MaxValue, n =>
+        {
+            if (listGrid[n] != null)
+                return false;
+            GetNeighbors(n, listNeighbor);
+            return n < nMaxCol || listNeighbor.Exists(m => listGrid[m] != null);
+        });
+    }
+
+    // 위치 근처 줄 (한 줄 위부터 _nRowsBelow 줄 아래까지) 에서 조건에 맞는 가장 가까운 칸
+    int FindNearestCell(Vector2 _vPos, int _nRowsBelow, float _fMaxDistance, System.Predicate<int> _IsCandidate)
+    {
         int nRow_ = Mathf.RoundToInt((GetRowY(0) - _vPos.y) / ROW_HEIGHT);
         int nBest_ = -1;
-        float fBest_ = float.MaxValue;
-        for (int nRow = nRow_ - 1; nRow <= nRow_ + 2; ++nRow)
+        float fBest_ = _fMaxDistance;
+        for (int nRow = nRow_ - 1; nRow <= nRow_ + _nRowsBelow; ++nRow)
         {
             for (int nCol = 0; nCol < nMaxCol; ++nCol)
             {
                 int nIndex_ = nRow * nMaxCol + nCol;
-                if (!IsValidCell(nRow, nCol) || listGrid[nIndex_] != null)
-                    continue;
-                GetNeighbors(nIndex_, listNeighbor);
-                if (nRow > 0 && !listNeighbor.Exists(n => listGrid[n] != null))
+                if (!IsValidCell(nRow, nCol) || !_IsCandidate(nIndex_))
                     continue;
                 float fDist_ = Vector2.Distance(_vPos, GetCellPosition(nIndex_));
                 if (fDist_ < fBest_)
