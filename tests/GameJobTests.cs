@@ -164,7 +164,7 @@ public class GameJobTests
             Assert.Contains("PopupPause [PopupPause]", Play.Shows(sz)[3]);          // the back key
             Assert.Contains("StageCanvas [StageCanvas]", Play.Shows(sz)[4]);        // exit to the menu's stage map
             Assert.DoesNotContain("-GameUI", Play.Shows(sz)[4]);
-            Assert.Contains("is_fx\\u0022:false", File.ReadAllText(Path.Combine(play.szDataPath, "playerprefs.json")));
+            Assert.False((bool)play.Saved("user_save.dat")["is_fx"]);
             Assert.DoesNotContain("\n! ", sz);
         }
     }
@@ -191,7 +191,8 @@ public class GameJobTests
             Assert.Contains("mTextGold \"x0\"", Play.Shows(sz)[3]);                 // no reward the second time
             Assert.Contains("gold 3530 ", Play.Shows(sz)[3]);
             Assert.Contains("StageCanvas [StageCanvas]", Play.Shows(sz)[4]);
-            Assert.Contains("save_score\\u0022:[515,0", File.ReadAllText(Path.Combine(play.szDataPath, "playerprefs.json")));
+            Assert.Equal(515, (int)play.Saved("stage_save.dat")["save_score"][0]);
+            Assert.Equal(0, (int)play.Saved("stage_save.dat")["save_score"][1]);
             Assert.DoesNotContain("\n! ", sz);
         }
     }
