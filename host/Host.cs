@@ -14,6 +14,7 @@ public class HostSession
 {
     public const string HELP =
         "press <Type>[#i].<Method> [args]  call a button handler on the newest (or i-th in tree order) active component\n" +
+        "                                   (not where a player could not tap: button hidden, switched off or under a popup)\n" +
         "touch x y | drag x y | release x y  press, move, release at a screen point (720x1280)\n" +
         "type <text>                        fill the newest active input field\n" +
         "back                               the back key\n" +
@@ -137,8 +138,9 @@ public class HostSession
         if (type == null)
             throw new ArgumentException("no component type " + szType);
         List<MonoBehaviour> list = Active().Where(c => type.IsInstanceOfType(c)).ToList();
-        if (list.Count == 0 && type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy)?.GetValue(null) is MonoBehaviour inst)
-            list.Add(inst); // a Singleton is made on first use
+        if (list.Count == 0 && type.GetProperty("Instance", BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy)?.GetValue(null) is MonoBehaviour inst
+            && inst && inst.gameObject.activeInHierarchy)
+            list.Add(inst); // a Singleton is made on first use; a destroyed scene's instance is not active
         if (list.Count == 0)
             throw new InvalidOperationException("no active " + type.Name);
         Stamp();
@@ -150,11 +152,56 @@ public class HostSession
             mi.GetParameters().Count(p => !p.HasDefaultValue && !IsCallback(p)) <= args.Length);
         if (m == null)
             throw new MissingMethodException(type.Name, szMethod);
+        string szWhy = Untappable(target, szMethod);
+        if (szWhy != null)
+            throw new InvalidOperationException(type.Name + "." + szMethod + " not called: " + szWhy);
         ParameterInfo[] ps = m.GetParameters();
         object[] values = new object[ps.Length];
         for (int i = 0, j = 0; i < ps.Length; i++)
             values[i] = IsCallback(ps[i]) ? Callback(ps[i]) : j < args.Length ? Arg(args[j++], ps[i].ParameterType) : ps[i].DefaultValue;
         m.Invoke(target, values);
+    }
+
+    // Why a player could not tap the handler's button: the button that a scene or prefab wires to it is hidden or switched off,
+    // or it (or, where none is wired, the component) lies beneath a popup shown later on the same canvas. Null where it can be tapped.
+    static string Untappable(MonoBehaviour target, string szMethod)
+    {
+        List<Button> list = Engine.Roots().SelectMany(go => go.GetComponentsInChildren<Button>(true))
+            .Where(b => b.szOnClick == szMethod && (b.target ?? Owner(b.transform, szMethod)) == target).ToList();
+        GameObject obj = target.gameObject;
+        if (list.Count > 0)
+        {
+            Button button = list.FirstOrDefault(b => b.gameObject.activeInHierarchy && b.enabled);
+            if (button == null)
+                return "its button " + list[0].name + (list[0].gameObject.activeInHierarchy ? " is switched off" : " is hidden");
+            obj = button.gameObject;
+        }
+        foreach (SOLVITIX.Popup popup in Active().OfType<SOLVITIX.Popup>().Where(p => p.transform.parent != null))
+        {
+            Transform t = obj.transform;
+            while (t != null && t.parent != popup.transform.parent)
+                t = t.parent;
+            if (t != null && t != popup.transform && Index(t) < Index(popup.transform))
+                return "it lies beneath " + popup.name;
+        }
+        return null;
+    }
+
+    // The nearest component at or above t that has the handler: the one a prefab's button is wired to.
+    static Component Owner(Transform t, string szMethod)
+    {
+        for (; t != null; t = t.parent)
+            foreach (MonoBehaviour c in t.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.transform == t))
+                if (c.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).Any(mi => mi.Name == szMethod))
+                    return c;
+        return null;
+    }
+
+    static int Index(Transform t)
+    {
+        int i = 0;
+        while (t.parent.GetChild(i) != t) i++;
+        return i;
     }
 
     // A callback parameter (Action, Action<string>) gets one that prints "callback <name> [text]" when the game calls it.

@@ -19,6 +19,8 @@ public class GameJobTests
     // Waits long enough that a jellyfish from the last turn has swum off before the next shot (it would add shots).
     static readonly string[] LEFT = { "touch 100 900", "release 100 900", "wait 5.5" };
     static readonly string[] WALLS = Play.Cmds(LEFT, "touch 620 900", "release 620 900", "wait 5.5");
+    // From the menu of a seeded player to the stage map.
+    static readonly string[] TO_STAGES = Play.Cmds("wait 3", "press MenuCanvas.ButtonStart", "wait 1", Play.COLLECTION_TUTORIAL);
 
     // A player who has cleared stages 1..nCleared and holds nGold (and these item counts), today's login bonus taken.
     internal static void Seed(Play play, int nCleared, int nGold, params int[] arrItems)
@@ -85,10 +87,10 @@ public class GameJobTests
         using (Play play = new Play())
         {
             Seed(play, 6, 150);
-            string sz = play.Run("wait 3", "press MenuCanvas.ButtonStart", "wait 1", "press StageItem#6.ButtonClick", "wait 6", "show",
+            string sz = play.Run(Play.Cmds(TO_STAGES, "press StageItem#6.ButtonClick", "wait 6", "show",
                 "press ButtonManager.ButtonSkill0", "show", "press PopupSkillCharge.ClickBuy", "wait 1", "show",
                 "press ButtonManager.ButtonSkill1", "press PopupSkillCharge.ClickBuy", "show", "press PopupShop.ClickBack", "press PopupSkillCharge.ClickBack",
-                "press ButtonManager.ButtonSkill0", "show", "touch 360 900", "release 360 900", "wait 4", "show");
+                "press ButtonManager.ButtonSkill0", "show", "touch 360 900", "release 360 900", "wait 4", "show"));
             Assert.Contains("txtStage \"7\"", Play.Shows(sz)[0]);
             Assert.DoesNotContain("ef_skillready_text", Play.Shows(sz)[0]);
             Assert.Contains("mTextCost \"100\"", Play.Shows(sz)[1]);            // an empty gauge: charge it
@@ -112,9 +114,9 @@ public class GameJobTests
         using (Play play = new Play())
         {
             Seed(play, 13, 50, 0, 1, 0);
-            string sz = play.Run("wait 3", "press MenuCanvas.ButtonStart", "wait 1", "press StageItem#4.ButtonClick", "wait 6", "show", "press ButtonManager.ButtonPause", "press PopupPause.ClickExit", "wait 3",
+            string sz = play.Run(Play.Cmds(TO_STAGES, "press StageItem#4.ButtonClick", "wait 6", "show", "press ButtonManager.ButtonPause", "press PopupPause.ClickExit", "wait 3",
                 "press StageItem#13.ButtonClick", "wait 6", "show", "press ButtonManager.ButtonItem1", "wait 1", "show",
-                "press ButtonManager.ButtonItem0", "show", "press PopupItemShop.ClickFree", "wait 1", "show");
+                "press ButtonManager.ButtonItem0", "show", "press PopupItemShop.ClickFree", "wait 1", "show"));
             Assert.Contains("txtStage \"5\"", Play.Shows(sz)[0]);
             Assert.Contains("TextNum \"12\"", Play.Shows(sz)[0]);                 // locked below stage 12
             Assert.Contains("txtStage \"14\"", Play.Shows(sz)[1]);
@@ -138,8 +140,8 @@ public class GameJobTests
             Assert.Equal(2, Regex.Matches(szRescue, "cha_starfish\\(Clone\\) \\[SharkBaby\\]").Count);   // both babies saved
             Assert.Contains("rescue 0/2", szRescue);
             Seed(play, 7, 100);
-            string sz = play.Run("wait 3", "press MenuCanvas.ButtonStart", "wait 1", "press StageItem#7.ButtonClick", "wait 6", "show",
-                "touch 108 854", "release 108 854", "wait 3", "show");
+            string sz = play.Run(Play.Cmds(TO_STAGES, "press StageItem#7.ButtonClick", "wait 6", "show",
+                "touch 108 854", "release 108 854", "wait 3", "show"));
             Assert.Contains("txtStage \"8\"", Play.Shows(sz)[0]);
             Assert.Equal(2, Regex.Matches(Play.Shows(sz)[0], "Bubble_Blackhole2 \\[BubbleBlackhole\\]").Count);
             Assert.Single(Regex.Matches(Play.Shows(sz)[1], "Bubble_Blackhole2 \\[BubbleBlackhole\\]"));
@@ -178,7 +180,8 @@ public class GameJobTests
                 "press PopupStageClear.ButtonQuest", "show", "press PopupQuest.ClickBack", "press PopupStageClear.ClickRetry", "wait 4", "show",
                 "touch 360 700", "release 360 700", "touch 360 700", "release 360 700", CLEAR1, "show", "press PopupStageClear.ClickMenu", "wait 3", "show"));
             string szClear = Play.Shows(sz)[0];
-            Assert.Contains("txtStage \"1\"", szClear);                       // ClickNext during the result animation is ignored
+            Assert.Contains("ClickNext not called: its button objButtonNext is hidden", sz);   // not during the result animation
+            Assert.Contains("txtStage \"1\"", szClear);
             Assert.Contains("mTextScore \"515\"", szClear);
             Assert.Contains("mTextGold \"x30\"", szClear);
             Assert.Contains("gold 3530  score 515  shots 0 ", szClear);          // remaining shots went to the clear-shoot
@@ -205,7 +208,7 @@ public class GameJobTests
             play.Run(Play.Cmds(STAGE1, CLEAR1));
             Seed(play, 1, 120);
             string[] arrFail = Play.Cmds(WALLS, WALLS);
-            string sz = play.Run(Play.Cmds("wait 3", "press MenuCanvas.ButtonStart", "wait 1", "press StageItem#1.ButtonClick", "wait 6", "press ButtonManager.ButtonSwap",
+            string sz = play.Run(Play.Cmds(TO_STAGES, "press StageItem#1.ButtonClick", "wait 6", "press ButtonManager.ButtonSwap",
                 arrFail, "show", "press PopupContinue.ClickContinue", "wait 1", "show", arrFail, LEFT, "show", "press PopupContinue.ClickContinue", "show",
                 "press PopupShop.ClickBack", "press PopupContinue.ClickBack", "wait 3", "show", "press PopupGameOver.ClickRetry", "wait 4", "show"));
             Assert.Contains("PopupContinue [PopupContinue]", Play.Shows(sz)[0]);      // out of shots

@@ -52,12 +52,14 @@ public class MenuJobTests
     {
         using (Play play = new Play())
         {
-            string[] arr = Play.Shows(play.Run(Play.Cmds(Play.TO_MENU, "back", "press MenuCanvas.ButtonQuest",
+            string sz = play.Run(Play.Cmds(Play.TO_MENU, "back", "press MenuCanvas.ButtonQuest",
                 "press PopupQuest.ButtonMission", "press ItemQuestMission.ButtonGet", "show", "back", Play.FIRST_PLAY,
-                "press PopupStageClear.ButtonQuest", "press PopupQuest.ButtonMission", "press ItemQuestMission.ButtonGet", "show")));
+                "press PopupStageClear.ButtonQuest", "press PopupQuest.ButtonMission", "press ItemQuestMission.ButtonGet", "show"));
+            string[] arr = Play.Shows(sz);
             Assert.Contains("\"Clear 1 stage\"", arr[0]);
             Assert.Contains("textValue \"0/1\"", arr[0]);
-            Assert.DoesNotContain("PopupQuestReward", arr[0]);   // not complete: nothing to claim
+            Assert.Contains("ItemQuestMission.ButtonGet not called: its button imgButtonGet is switched off", sz.Split("> show")[0]);   // not complete
+            Assert.DoesNotContain("PopupQuestReward", arr[0]);
             Assert.Contains("gold 3500", arr[0]);
             Assert.Contains("PopupQuestReward", arr[1]);          // stage 1 cleared by play completes the mission
             Assert.Contains("textCount \"x50\"", arr[1]);
@@ -66,7 +68,7 @@ public class MenuJobTests
             Assert.Contains("\"Pop 30 red bubbles\"", arr[1]);   // the next mission
 
             play.Edit("questdaily_save.dat", d => d["value"][0] = 99);
-            arr = Play.Shows(play.Run("wait 3", "show", "press MenuCanvas.ButtonQuest", "press PopupQuest.ButtonDaily",
+            arr = Play.Shows(play.Run("wait 3", "show", "back", "press MenuCanvas.ButtonQuest", "press PopupQuest.ButtonDaily",
                 "press ItemQuestDaily#0.ButtonGet", "show"));
             Assert.Contains("objQuestNew", arr[0]);
             Assert.Contains("objComplet", arr[1]);

@@ -14,18 +14,19 @@ public class OptionJobTests
     {
         using (Play play = new Play())
         {
-            string[] arr = Play.Shows(play.Run(TO_OPTION.Concat(new[] {
+            string sz = play.Run(TO_OPTION.Concat(new[] {
                 "press PopupOption.ClickBGM", "press PopupOption.ClickFX",
                 "press PopupOption.ClickLanguage", "show", "press ItemLanguage#0.Click", "press PopupLanguage.ClickBack",
                 "press PopupOption.ClickHelp", "show", "back",
-                "press PopupOption.ClickCS", "press PopupOption.ClickRestorePurchase", "show" }).ToArray()));
+                "press PopupOption.ClickCS", "press PopupOption.ClickRestorePurchase", "show" }).ToArray());
+            string[] arr = Play.Shows(sz);
             Assert.Contains("textLanguage [UITextFont] \"English\"", arr[0]);
             Assert.Contains("PopupHelp", arr[1]);
             Assert.Contains("[빨간 버블]", arr[1]);   // the texts are Korean now
             Assert.DoesNotContain("PopupHelp", arr[2]);   // back closed the top popup only
             Assert.Contains("PopupOption", arr[2]);
             Assert.Contains("call Application.OpenURL http://cspartner.example/consult?gameCode=marineboy", arr[2]);
-            Assert.DoesNotContain("PopupRestore", arr[2]);   // restoring is for Apple stores only
+            Assert.Contains("ClickRestorePurchase not called: its button mButtonRestore is hidden", sz);   // restoring is for Apple stores only
 
             var user = play.Saved("user_save.dat");
             Assert.False((bool)user["is_bgm"]);
@@ -100,9 +101,9 @@ public class OptionJobTests
             Assert.Contains("call Android.currentActivity.startActivity(createChooser)", arr[0]);
             Assert.Contains("call XsSdk.ShowMoreGamePopup", arr[1]);
 
-            arr = Play.Shows(play.Run("wait 4", "show", "back", "press MenuCanvas.ButtonStart", "press StageCanvas.ButtonGift",
+            arr = Play.Shows(play.Run(Play.Cmds("wait 4", "show", "back", "press MenuCanvas.ButtonStart", Play.COLLECTION_TUTORIAL, "press StageCanvas.ButtonGift",
                 "press PopupADReward.ButtonGetReward", "show", "press PopupADReward.ButtonMoreGame", "wait 3",
-                "press PopupADReward.ButtonGetReward", "wait 3", "show"));
+                "press PopupADReward.ButtonGetReward", "wait 3", "show")));
             Assert.Contains("call XsSdk.ShowMoreGamePopup", arr[0]);   // the time event on a later start
             Assert.Contains("PopupADReward", arr[1]);                   // too early: the reward button waits
             Assert.Contains("mIconPrefab [MoreGamePopupItem]", arr[1]);

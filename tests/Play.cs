@@ -22,6 +22,9 @@ public sealed class Play : IDisposable
         "touch 360 640", "release 360 640", "wait 1", "touch 360 640", "release 360 640", "wait 1",
         "touch 360 640", "release 360 640", "wait 12" };
 
+    // The first stage map after stage 1 is cleared shows the collection tutorial: OK opens the collection, its back closes it.
+    public static readonly string[] COLLECTION_TUTORIAL = { "press PopupCollectionTutorial.ClickOK", "press PopupCollection.ClickBack" };
+
     public static string[] Cmds(params object[] arr)
     {
         return arr.SelectMany(o => o as string[] ?? new[] { (string)o }).ToArray();

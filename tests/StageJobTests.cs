@@ -23,10 +23,10 @@ public class StageJobTests
             Assert.Contains("txtStage \"1\"", szFirst);
             Assert.Contains("PopupStageClear", szFirst);
 
-            string[] arr = Play.Shows(play.Run(TO_STAGES.Concat(new[] {
+            string[] arr = Play.Shows(play.Run(Play.Cmds(TO_STAGES, Play.COLLECTION_TUTORIAL,
                 "press StageCanvas.ButtonNext", "wait 1", "show", "press StageCanvas.ButtonClose", "show",
                 "press MenuCanvas.ButtonStart", "press StageItem#2.ButtonClick", "wait 2", "show",
-                "press StageItem#1.ButtonClick", "wait 0.3", "show", "wait 5", "show" }).ToArray()));
+                "press StageItem#1.ButtonClick", "wait 0.3", "show", "wait 5", "show")));
             Assert.Contains("StageCanvas", arr[0]);
             Assert.Contains("textChapter \"CHAPTER 1\"", arr[0]);
             Assert.Contains("textClearPercent \"3% CLEAR\"", arr[0]);   // stage 1: 515 points, one star of 30
@@ -73,9 +73,9 @@ public class StageJobTests
     {
         using (Play play = Cleared(out _))
         {
-            string[] arr = Play.Shows(play.Run(TO_STAGES.Concat(new[] {
+            string[] arr = Play.Shows(play.Run(Play.Cmds(TO_STAGES, Play.COLLECTION_TUTORIAL,
                 "press StageCanvas.ButtonGift", "wait 3.2", "press PopupADReward.ButtonGetReward", "wait 3", "show",
-                "press PopupGiftbox.ClickAds", "wait 3", "show", "back", "press StageCanvas.ButtonGift", "wait 1", "show" }).ToArray()));
+                "press PopupGiftbox.ClickAds", "wait 3", "show", "back", "press StageCanvas.ButtonGift", "wait 1", "show")));
             Assert.Contains("objGiftBoxReady", arr[0]);
             Assert.Contains("PopupGiftbox", arr[1]);
             Assert.Contains("textCount \"x", arr[1]);

@@ -264,7 +264,8 @@ public static class Engine
                 var f = FindAll(t, true, owner.transform.root.go.sd ?? sdDdol).FirstOrDefault(x => x != owner && !x.go.bBlank);
                 if (f != null) return f;
             }
-            return Blank(szName, owner).go.AddComponent(t);
+            var g = Blank(szName, owner).go;
+            return g.GetComponent(t) ?? g.AddComponent(t);
         }
         if (typeof(Object).IsAssignableFrom(t)) return t.IsAbstract ? null : Blank(t, szName);
         if (t.IsClass && !t.IsAbstract && t.IsDefined(typeof(SerializableAttribute), false) && t.Assembly != typeof(object).Assembly && t.GetConstructor(Type.EmptyTypes) != null)

@@ -176,13 +176,15 @@ public static class Resources
                 case "child":
                 case "hide": // hide <childpath>: a child that the prefab holds inactive until the game shows it
                 case "field": // field <name> <childpath>|@<prefab> [components]: the field gets that child (carrying the components) or prefab
+                case "button": // button <handler> <childpath>: that child is the button wired to the handler of the component above it
                     var w = arg.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-                    string szPath = w[a[0] == "field" ? 1 : 0];
+                    string szPath = w[a[0] == "field" || a[0] == "button" ? 1 : 0];
                     Transform tr = go.transform;
                     if (szPath[0] == '@') tr = ((GameObject)Load(szPath.Substring(1))).transform;
                     else foreach (var n in szPath.Split('/')) tr = tr.Find(n) ?? Engine.NewChild(n, tr, false);
                     if (a[0] == "field") aFields.Add((w[0], tr, w.Skip(2).Select(FindType).ToArray()));
                     if (a[0] == "hide") tr.gameObject.SetActive(false);
+                    if (a[0] == "button") tr.gameObject.AddComponent<UI.Button>().szOnClick = w[0];
                     break;
                 default: Debug.LogError(file + ": unknown line " + s); break;
             }

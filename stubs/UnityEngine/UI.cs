@@ -27,7 +27,12 @@ public class Text : Graphic
     public float preferredHeight => Lines.Length * fontSize * 1.2f * lineSpacing;
 }
 public class Selectable : MonoBehaviour { }
-public class Button : Selectable { }
+public class Button : Selectable
+{
+    // Unity's onClick, where a scene or prefab names it: the handler's name, and its component (null: the nearest one above that has it)
+    public string szOnClick;
+    public Component target;
+}
 public class InputField : Selectable
 {
     public string text = "";
