@@ -83,26 +83,23 @@ namespace UnityEngine.Networking
 
     public class UnityWebRequest : IDisposable
     {
-        public const string kHttpVerbGET = "GET";
+        private readonly string szUrl;
         private WebFetch fetch;
-        public string url { get; set; }
-        public string method { get; set; }
         public DownloadHandler downloadHandler { get; set; }
 
-        public UnityWebRequest(string url, string method) { this.url = url; this.method = method; downloadHandler = new DownloadHandler(); }
+        private UnityWebRequest(string _szUrl) { szUrl = _szUrl; downloadHandler = new DownloadHandler(); }
 
-        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri, kHttpVerbGET); }
+        public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri); }
 
         public AsyncOperation Send()
         {
-            fetch = new WebFetch(url);
+            fetch = new WebFetch(szUrl);
             fetch.task.Wait(); // the answer comes within the frame that asks, so runs repeat exactly
             downloadHandler.fetch = fetch;
             return new UnityWebRequestAsyncOperation(fetch);
         }
 
-        public bool isDone { get { return fetch != null && fetch.bDone; } }
-        public string error { get { return isDone ? fetch.szError : null; } }
+        public string error { get { return fetch != null && fetch.bDone ? fetch.szError : null; } }
         public void Dispose() { }
     }
 }

@@ -11,7 +11,6 @@ namespace GooglePlayGames
     public class SavedGameMetadata
     {
         public string Filename { get; internal set; }
-        public bool IsOpen { get; internal set; }
     }
 
     public class PlayGamesAchievement
@@ -36,7 +35,7 @@ namespace GooglePlayGames
         {
             if (!platform.IsAuthenticated()) { callback(SavedGameRequestStatus.AuthenticationError, null); return; }
             if (string.IsNullOrEmpty(filename)) { callback(SavedGameRequestStatus.BadInputError, null); return; }
-            callback(SavedGameRequestStatus.Success, new SavedGameMetadata { Filename = filename, IsOpen = true });
+            callback(SavedGameRequestStatus.Success, new SavedGameMetadata { Filename = filename });
         }
 
         public void CommitUpdate(SavedGameMetadata metadata, byte[] data, Action<SavedGameRequestStatus, SavedGameMetadata> callback)

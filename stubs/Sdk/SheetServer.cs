@@ -7,7 +7,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 
-public class SheetServer : IDisposable
+public class SheetServer
 {
     private static readonly Regex s_Path = new Regex(@"^/spreadsheets/d/([\w-]+)/export\?(.*)$");
     private readonly TcpListener listener;
@@ -16,11 +16,11 @@ public class SheetServer : IDisposable
     public int Port { get; private set; }
     public string Host { get { return "127.0.0.1:" + Port; } }
 
-    // nPort 0 picks a free port.
-    public SheetServer(string _szFolder, int nPort = 0)
+    // Listens on a free port of 127.0.0.1.
+    public SheetServer(string _szFolder)
     {
         szFolder = _szFolder;
-        listener = new TcpListener(IPAddress.Loopback, nPort);
+        listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         Port = ((IPEndPoint)listener.LocalEndpoint).Port;
         Task.Run(AcceptLoop);
@@ -77,6 +77,4 @@ public class SheetServer : IDisposable
             catch (IOException) { }
         }
     }
-
-    public void Dispose() { listener.Stop(); }
 }

@@ -16,21 +16,9 @@ namespace XsCommon
         }
     }
 
-    // One cross-promotion icon: an image file and the store link it opens.
+    // One cross-promotion icon: an image file and the store link it opens; it draws nothing.
     public class MoreGamePopupItem : MonoBehaviour
     {
-        public string szImagePath;
-        public string szLink;
-
-        public void Set(string imagePath, string link)
-        {
-            szImagePath = imagePath;
-            szLink = link;
-        }
-
-        public void OnClick()
-        {
-            if (!string.IsNullOrEmpty(szLink)) Application.OpenURL(szLink);
-        }
+        public void Set(string imagePath, string link) { }
     }
 }

@@ -11,12 +11,11 @@ namespace UnityEngine;
 
 public static class JsonUtility
 {
-    public static string ToJson(object o) => ToJson(o, false);
-    public static string ToJson(object o, bool bPretty)
+    public static string ToJson(object o)
     {
         if (o == null) return "";
         var ms = new MemoryStream();
-        using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Indented = bPretty, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
+        using (var w = new Utf8JsonWriter(ms, new JsonWriterOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping }))
             WriteObj(w, o, 0);
         return Encoding.UTF8.GetString(ms.ToArray());
     }

@@ -1,5 +1,4 @@
 // Stands in for Unity's audio, Animator, ParticleSystem, 2D physics parts and Canvas: plain data holders that play nothing.
-using System.Collections.Generic;
 
 namespace UnityEngine;
 
@@ -21,23 +20,18 @@ public class AudioSource : Behaviour
 
 public struct AnimatorStateInfo
 {
-    internal string szName;
     public float length => 1f;
 }
 public class Animator : Behaviour
 {
     public float speed = 1;
-    internal string szState = "";
-    readonly Dictionary<string, object> dParams = new();
-    public void SetBool(string s, bool b) => dParams[s] = b;
-    public AnimatorStateInfo GetCurrentAnimatorStateInfo(int nLayer) => new AnimatorStateInfo { szName = szState };
+    public void SetBool(string s, bool b) { }
+    public AnimatorStateInfo GetCurrentAnimatorStateInfo(int nLayer) => new AnimatorStateInfo();
 }
 
 public class ParticleSystem : Component
 {
     internal float fDuration = 1f;
-    internal bool bPlay;
-    internal double dStart;
     public struct MainModule
     {
         readonly ParticleSystem ps;
@@ -45,8 +39,7 @@ public class ParticleSystem : Component
         public float duration { get => ps.fDuration; set => ps.fDuration = value; }
     }
     public MainModule main => new MainModule(this);
-    public void Play() => Play(true);
-    public void Play(bool bChildren) { bPlay = true; dStart = Engine.dTime; }
+    public void Play() { }
 }
 
 public class Collider2D : Behaviour { }

@@ -129,7 +129,7 @@ public static class Resources
         string f;
         if (bGo && (f = FindFile(path + ".prefab")) != null) return Prefab(path, f);
         if ((t == null || t == typeof(Object) || t == typeof(TextAsset)) && (f = aExt.Select(e => FindFile(path + e)).FirstOrDefault(x => x != null)) != null)
-            return new TextAsset(File.ReadAllText(f)) { name = Path.GetFileNameWithoutExtension(f), aBytes = File.ReadAllBytes(f) };
+            return new TextAsset(File.ReadAllText(f)) { name = Path.GetFileNameWithoutExtension(f) };
         if (bGo) return new GameObject(Name(path), false) { bTemplate = true, bHolder = true };
         if (t != typeof(TextAsset) && typeof(Object).IsAssignableFrom(t) && !t.IsAbstract) return Engine.Blank(t, Name(path));
         return null;
@@ -231,7 +231,6 @@ public static class Resources
 
 public class TextAsset : Object
 {
-    internal byte[] aBytes;
     public string text { get; }
     public TextAsset(string s) => text = s;
     public override string ToString() => text;
