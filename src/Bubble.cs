@@ -35,10 +35,6 @@ public class Bubble : MonoBehaviour
     protected RectTransform myRectTransform;
     protected Collider2D    myCollider;
 
-    static readonly Color[] COLOR_TINT = {
-        new Color(0.3f, 0.5f, 1f, 1f), new Color(1f, 0.3f, 0.3f, 1f), new Color(1f, 0.9f, 0.2f, 1f),
-        new Color(0.7f, 0.3f, 0.9f, 1f), new Color(0.6f, 0.6f, 0.6f, 1f), new Color(0.3f, 0.9f, 0.4f, 1f), new Color(0.4f, 0.3f, 0.3f, 1f) };
-
     void Awake()
     {
         myRectTransform = GetComponent<RectTransform>();
@@ -113,8 +109,6 @@ public class Bubble : MonoBehaviour
     public void SetColor(BubbleColor _Color)
     {
         eColor = _Color;
-        if (myImage != null && _Color != BubbleColor.NONE)
-            myImage.color = COLOR_TINT[(int)_Color];
         if (bOnGrid && BubbleManager.listColorGrid.Count > nRow * BubbleManager.nMaxCol + nCol)
             BubbleManager.listColorGrid[nRow * BubbleManager.nMaxCol + nCol] = _Color;
     }

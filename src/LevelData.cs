@@ -12,7 +12,7 @@ public static class LevelData
 {
     public const string PATH = "Levels/";
 
-    static int nLimitCount = 30;
+    static int nLimitCount;
     static bool[] bSkill = new bool[4];
     static int[] nSkillGage = new int[4];
 
@@ -20,13 +20,7 @@ public static class LevelData
 
     public static bool Load(int _nStage)
     {
-        int nStageID_ = SOLVITIX.Stage.GetStageIndex(_nStage);
-        if (nStageID_ <= 0)
-            nStageID_ = _nStage;
-
-        TextAsset text_ = Resources.Load(PATH + nStageID_, typeof(TextAsset)) as TextAsset;
-        if (text_ == null)
-            text_ = Resources.Load(PATH + _nStage, typeof(TextAsset)) as TextAsset;
+        TextAsset text_ = Resources.Load(PATH + SOLVITIX.Stage.GetStageIndex(_nStage), typeof(TextAsset)) as TextAsset;
         if (text_ == null)
             return false;
 
@@ -36,12 +30,8 @@ public static class LevelData
 
     public static void Parse(string _szText)
     {
-        nLimitCount = 30;
         for (int i = 0; i < 4; ++i)
-        {
-            bSkill[i] = true;
             nSkillGage[i] = 0;
-        }
         listRows.Clear();
 
         foreach (string szLine_ in _szText.Split('\n'))
@@ -50,18 +40,18 @@ public static class LevelData
             if (szTrim_.Length == 0 || szTrim_.StartsWith("#"))
                 continue;
 
-            string[] arrToken_ = szTrim_.Split(new char[] { ' ', '\t', ',' }, System.StringSplitOptions.RemoveEmptyEntries);
+            string[] arrToken_ = szTrim_.Split(' ');
             switch (arrToken_[0])
             {
                 case "limit":
                     nLimitCount = int.Parse(arrToken_[1]);
                     break;
                 case "skill":
-                    for (int i = 0; i < 4 && i + 1 < arrToken_.Length; ++i)
+                    for (int i = 0; i < 4; ++i)
                         bSkill[i] = arrToken_[i + 1] != "0";
                     break;
                 case "gage":
-                    for (int i = 0; i < 4 && i + 1 < arrToken_.Length; ++i)
+                    for (int i = 0; i < 4; ++i)
                         nSkillGage[i] = int.Parse(arrToken_[i + 1]);
                     break;
                 default:
@@ -91,9 +81,6 @@ public static class LevelData
 
     public static int GetStarScore(int _nStar)
     {
-        int nScore_ = SOLVITIX.Stage.GetStageStarScore(GlobalData.nCurrentLevel, _nStar);
-        if (nScore_ <= _nStar)
-            nScore_ = (_nStar + 1) * 1000;
-        return nScore_;
+        return SOLVITIX.Stage.GetStageStarScore(GlobalData.nCurrentLevel, _nStar);
     }
 }

@@ -49,15 +49,6 @@ namespace SOLVITIX
 				return Activator.CreateInstance(_type);
 			if (_type.IsEnum)
 				return Enum.Parse(_type, _szValue, true);
-			if (_type == typeof(bool))
-				return _szValue == "1" || string.Equals(_szValue, "true", StringComparison.OrdinalIgnoreCase);
-			if (_type == typeof(int) || _type == typeof(long) || _type == typeof(byte) || _type == typeof(short))
-			{
-				long nValue;
-				if (long.TryParse(_szValue, NumberStyles.Integer, CultureInfo.InvariantCulture, out nValue))
-					return Convert.ChangeType(nValue, _type, CultureInfo.InvariantCulture);
-				return Convert.ChangeType(double.Parse(_szValue, CultureInfo.InvariantCulture), _type, CultureInfo.InvariantCulture);
-			}
 			return Convert.ChangeType(_szValue, _type, CultureInfo.InvariantCulture);
 		}
 	}
