@@ -1,6 +1,6 @@
 using Xunit;
 
-// Jobs 1-3: start, welcome gift, daily bonus.
+// Job 1: the terms, accepted once, then the menu.
 public class StartJobTests
 {
     [Fact]
