@@ -1,14 +1,55 @@
 using System;
-using System.IO;
-using System.Text.Json.Nodes;
+using System.Linq;
+using System.Text;
+using SOLVITIX;
+using UnityEngine;
+using UnityEngine.Purchasing;
 using Xunit;
 
 // Jobs 2-8 through the start program: welcome gift, daily bonus, quests, shop, no ads, ads rewards, welcome pack.
+// A paid purchase runs in-process, so these run one at a time with the in-process tests.
+[Collection("Engine")]
 public class MenuJobTests
 {
+    public MenuJobTests()
+    {
+        RuleSave.Init();
+    }
+
     internal static void ClearStage1(Play play)
     {
         play.Edit("stage_save.dat", d => d["save_score"][0] = 1500);
+    }
+
+    // Plays on from play's save in-process, where the test's own call makes billing answer paid for the command szPaid
+    // only. The game holds its saves in statics, loaded once a process: they are loaded from play's folder as its next
+    // start would, and the in-process tests' put back after. What each "show" printed.
+    static string[] RunPaid(Play play, string szPaid, params string[] arrCommands)
+    {
+        string szKeptPath = Environment.GetEnvironmentVariable("WHALE_DATA_PATH");
+        string szKeptSaves = SaveDataMgr.SaveDataToCloudData();
+        StringBuilder sb = new StringBuilder();
+        try
+        {
+            Environment.SetEnvironmentVariable("WHALE_DATA_PATH", play.szDataPath);
+            Engine.Reset();
+            User.Load(); Item.Load(); Stage.Load(); Costume.Load(); QuestDaily.Load(); QuestMission.Load(); Achievement.Load(); Coupon.Load(); DailyAds.Load();
+            HostSession session = new HostSession();
+            sb.Append(session.Start());
+            foreach (string szCommand in arrCommands)
+            {
+                FakeStore.bTestPaid = szCommand == szPaid;
+                sb.Append("> " + szCommand + "\n").Append(session.Run(szCommand));
+            }
+            Engine.Reset();
+        }
+        finally
+        {
+            FakeStore.bTestPaid = false;
+            Environment.SetEnvironmentVariable("WHALE_DATA_PATH", szKeptPath);
+            SaveDataMgr.CloudDataToSaveData(szKeptSaves);
+        }
+        return Play.Shows(sb.ToString());
     }
 
     [Fact]
@@ -94,6 +135,10 @@ public class MenuJobTests
             Assert.Contains("call Ads.Rewarded.Show", arr[2]);
             Assert.Contains("gold 3550", arr[2]);
             Assert.Contains("PopupShop", arr[3]);
+
+            arr = RunPaid(play, "press ItemShopCoin#1.ClickBuy", "wait 3", "press MenuCanvas.ButtonShop", "press ItemShopCoin#1.ClickBuy", "show");
+            Assert.Contains("call IAP.InitiatePurchase kr.co.dalnotix.whaleshooter.coin2 paid", arr[0]);
+            Assert.Contains("gold 5150", arr[0]);   // + 1600
         }
     }
 
@@ -106,7 +151,10 @@ public class MenuJobTests
             Assert.Contains("call IAP.InitiatePurchase kr.co.dalnotix.whaleshooter.noads unpaid", szOut);
             Assert.Contains("call Ads.Banner.Load Center", szOut);   // the exit popup's banner: still shown
 
-            play.Edit("user_save.dat", d => d["is_noads"] = true);   // paid
+            string[] arr = RunPaid(play, "press MenuCanvas.ButtonNoAds", "wait 3", "press MenuCanvas.ButtonNoAds", "show");
+            Assert.Contains("call IAP.InitiatePurchase kr.co.dalnotix.whaleshooter.noads paid", arr[0]);
+            Assert.True((bool)play.Saved("user_save.dat")["is_noads"]);
+
             szOut = play.Run("wait 3", "back", "show");
             Assert.Contains("PopupExit", szOut);
             Assert.DoesNotContain("call Ads.Banner", szOut);
@@ -148,6 +196,14 @@ public class MenuJobTests
             Assert.Contains("PopupWelcomeShop", arr[1]);   // unpaid: it stays open, the pack still on offer
             Assert.Contains("objWelcomePack", arr[1]);
             Assert.Contains("gold 4000", arr[1]);
+
+            arr = RunPaid(play, "press PopupWelcomeShop.ButtonPurchasePack", "wait 3", "press MenuCanvas.ButtonWelcomePack",
+                "press PopupWelcomeShop.ButtonPurchasePack", "show");
+            Assert.Contains("call IAP.InitiatePurchase kr.co.dalnotix.whaleshooter.welcomepack paid", arr[0]);
+            Assert.DoesNotContain("PopupWelcomeShop", arr[0]);
+            Assert.DoesNotContain("objWelcomePack", arr[0]);   // bought: no longer on offer
+            Assert.Contains("gold 4500", arr[0]);              // + 500, and 3 of each item to the 6 held
+            Assert.Equal(new[] { 9, 9, 9 }, play.Saved("item_save.dat")["cnt"].AsArray().Skip(1).Take(3).Select(n => (int)n));
         }
     }
 }
