@@ -51,6 +51,7 @@ public class GameJobTests
             Assert.Contains("score 0  shots 20  rescue 2/2", Play.Shows(sz)[1]);   // aimed below the catapult line: no shot
             string szShot = Play.Shows(sz)[2];
             Assert.Contains("shots 19  rescue 0/2", szShot);
+            Assert.Equal(2, Regex.Matches(szShot, "cha_starfish\\(Clone\\) \\[SharkBaby\\]").Count);   // both babies saved
             Assert.Contains("textShootCount \"19\"", szShot);
             Assert.Matches("score [1-9]\\d+", szShot);
             Assert.Contains("ef_combo_string_new2(Clone)", szShot);                // combo pops
@@ -134,9 +135,6 @@ public class GameJobTests
     {
         using (Play play = new Play())
         {
-            string szRescue = play.Run(Play.Cmds(STAGE1, "touch 360 800", "release 360 800", "wait 1", "show"));
-            Assert.Equal(2, Regex.Matches(szRescue, "cha_starfish\\(Clone\\) \\[SharkBaby\\]").Count);   // both babies saved
-            Assert.Contains("rescue 0/2", szRescue);
             Seed(play, 7, 100);
             string sz = play.Run("wait 3", "press MenuCanvas.ButtonStart", "wait 1", "press StageItem#7.ButtonClick", "wait 6", "show",
                 "touch 108 854", "release 108 854", "wait 3", "show");

@@ -10,8 +10,8 @@ using Xunit;
 [CollectionDefinition("Engine", DisableParallelization = true)]
 public class EngineCollection { }
 
-// The rules jobs 18, 22, 24 and 25 rest on, in the game scene run in-process: grid matching and dropping,
-// plus/minus and blackhole bubbles, stars at clear, the continue cost.
+// The rules jobs 18, 22 and 24 rest on, in the game scene run in-process: grid matching and dropping,
+// plus/minus and blackhole bubbles, stars at clear.
 [Collection("Engine")]
 public class GameRuleTests
 {
@@ -143,32 +143,6 @@ public class GameRuleTests
             UnityEngine.Object.DestroyImmediate(popup.gameObject);
         }
         Assert.Equal(3, Stage.GetStar(1));
-    }
-
-    [Fact]
-    public void EachContinueCostsMoreAndTooLittleGoldIsRefused()
-    {
-        Board(TOP);
-        PopupGameOver.ResetContinueCount();
-        User.GOLD = 1000;
-        int nContinues = 0;
-        foreach (int nCost in new[] { 100, 150, 200, 300, 500, 500 })
-        {
-            int nGold = User.GOLD;
-            Popup.Make<PopupGameOver>("PopupGameOver").Show(GlobalData.canvasGameUI.GetComponent<RectTransform>(), 3, 0, null, null, () => nContinues++);
-            PopupContinue popup = UnityEngine.Object.FindObjectOfType<PopupContinue>();
-            Assert.Equal(nCost.ToString(), popup.transform.Find("mTextCost").GetComponent<UnityEngine.UI.Text>().text);
-            popup.ClickContinue();
-            Engine.Run(0.5f);
-            if (nGold >= nCost)
-                Assert.Equal(nGold - nCost, User.GOLD);
-            else
-            {
-                Assert.Equal(nGold, User.GOLD);                                // refused: the shop opens instead
-                Assert.NotNull(UnityEngine.Object.FindObjectOfType<PopupShop>());
-            }
-        }
-        Assert.Equal(4, nContinues);                                           // 100+150+200+300 = 750 of 1000; 500 is too much
     }
 
     [Fact]

@@ -59,6 +59,7 @@ public class OptionJobTests
                 "press PopupOption.ClickLoad", "press PopupYesNo.ClickYes", "show",
                 "press PopupOption.ClickLogout", "show",
                 "press PopupOption.ClickSave", "show", "press PopupCloudSave.ClickOK",
+                "press PopupOption.ClickCoupon", "type WHALE2024", "press PopupCoupon.ClickOK",
                 "press PopupOption.ClickLoad", "press PopupYesNo.ClickYes", "show" }).ToArray()));
             Assert.Contains("Cloud load failed.", arr[0]);   // nothing saved yet
             Assert.Contains("mButtonLogout", arr[0]);         // but signed in on the way
@@ -70,6 +71,7 @@ public class OptionJobTests
             Assert.Contains("PopupCloudLoad", arr[3]);
             Assert.Contains("call PlayGames.ReadBinaryData cloud_save.dat", arr[3]);
             Assert.True(File.Exists(Path.Combine(play.szDataPath, "savedgames", "local_player", "cloud_save.dat")));
+            Assert.Contains("gold 3500", arr[3]);   // the coupon's 500 gold, got after the save, is gone again
         }
     }
 

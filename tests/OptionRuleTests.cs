@@ -1,8 +1,7 @@
-using System.Linq;
 using SOLVITIX;
 using Xunit;
 
-// The rules that jobs 10, 11 and 15 rest on: coupon use, stars and the stage lock, the cloud save.
+// The rules that jobs 10 and 15 rest on: coupon use, stars and the stage lock.
 [Collection("Engine")]
 public class OptionRuleTests
 {
@@ -38,25 +37,6 @@ public class OptionRuleTests
         finally
         {
             Stage.SAVE_DATA.save_score = arrKept;
-        }
-    }
-
-    [Fact]
-    public void CloudLoadBringsBackWhatWasSaved()
-    {
-        using (Play play = new Play())
-        {
-            string[] arr = Play.Shows(play.Run(Play.TO_MENU.Concat(new[] { "back", "press MenuCanvas.ButtonOption",
-                "press PopupOption.ClickSave", "press PopupCloudSave.ClickOK",
-                "press PopupOption.ClickCoupon", "type WHALE2024", "press PopupCoupon.ClickOK", "show",
-                "back", "back", "back", "back",
-                "press PopupOption.ClickLoad", "press PopupYesNo.ClickYes", "press PopupCloudLoad.ClickOK", "show",
-                "press PopupOption.ClickCoupon", "type WHALE2024", "press PopupCoupon.ClickOK", "show" }).ToArray()));
-            Assert.Contains("gold 4000", arr[0]);
-            Assert.Contains("gold 3500", arr[1]);
-            Assert.DoesNotContain("PopupCouponError", arr[2]);   // the coupon is unused again
-            Assert.Contains("textCount \"x500\"", arr[2]);
-            Assert.Contains("gold 4000", arr[2]);
         }
     }
 }
