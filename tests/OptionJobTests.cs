@@ -60,7 +60,7 @@ public class OptionJobTests
                 "press PopupOption.ClickLoad", "press PopupYesNo.ClickYes", "show",
                 "press PopupOption.ClickLogout", "show",
                 "press PopupOption.ClickSave", "show", "press PopupCloudSave.ClickOK",
-                "press PopupOption.ClickCoupon", "type WHALE2024", "press PopupCoupon.ClickOK",
+                "press PopupOption.ClickCoupon", "type WHALE2024", "press PopupCoupon.ClickOK", "back", "back", "back", "back",   // its four rewards
                 "press PopupOption.ClickLoad", "press PopupYesNo.ClickYes", "show" }).ToArray()));
             Assert.Contains("Cloud load failed.", arr[0]);   // nothing saved yet
             Assert.Contains("mButtonLogout", arr[0]);         // but signed in on the way
