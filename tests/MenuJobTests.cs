@@ -109,11 +109,14 @@ public class MenuJobTests
             Assert.Contains("\"Pop 30 red bubbles\"", arr[1]);   // the next mission
 
             play.Edit("questdaily_save.dat", d => d["value"][0] = 99);
-            arr = Play.Shows(play.Run("wait 3", "show", "back", "press MenuCanvas.ButtonQuest", "press PopupQuest.ButtonDaily",
-                "press ItemQuestDaily#0.ButtonGet", "show"));
+            sz = play.Run("wait 3", "show", "back", "press MenuCanvas.ButtonQuest", "press PopupQuest.ButtonDaily",
+                "press ItemQuestDaily#0.ButtonGet", "show", "back", "press ItemQuestDaily#0.ButtonGet", "show");
+            arr = Play.Shows(sz);
             Assert.Contains("objQuestNew", arr[0]);
             Assert.Contains("objComplet", arr[1]);
             Assert.Contains("call Analytics.CustomEvent DAILY_COMPLETE", arr[1]);
+            Assert.Contains("ItemQuestDaily.ButtonGet not called: its button imgButtonGet is switched off", sz);   // claimed once only
+            Assert.DoesNotContain("PopupQuestReward", arr[2]);
         }
     }
 
@@ -168,8 +171,9 @@ public class MenuJobTests
     {
         using (Play play = new Play())
         {
-            string[] arr = Play.Shows(play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "back", "show", "press MenuCanvas.ButtonFreeCoin",
-                "press ItemADS#0.ButtonADSClick", "wait 1", "show"));
+            string sz = play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "back", "show", "press MenuCanvas.ButtonFreeCoin",
+                "press ItemADS#0.ButtonADSClick", "wait 1", "show", "back", "press ItemADS#1.ButtonADSClick", "show");
+            string[] arr = Play.Shows(sz);
             Assert.Contains("objFreeNew", arr[0]);
             Assert.Contains("call Ads.Rewarded.Show", arr[1]);
             Assert.Contains("call Analytics.CustomEvent ADS_FREE_REWARD IDX=0", arr[1]);
@@ -178,6 +182,8 @@ public class MenuJobTests
             Assert.Contains("objCheck", arr[1]);
             Assert.Matches("textTime \"[01]:[0-5][0-9]\"", arr[1]);   // the next one waits
             Assert.DoesNotContain("objFreeNew", arr[1]);
+            Assert.Contains("ItemADS.ButtonADSClick not called: its button objButtonOn is hidden", sz);   // during the wait
+            Assert.Contains("gold 3530", arr[2]);
         }
     }
 
@@ -186,8 +192,9 @@ public class MenuJobTests
     {
         using (Play play = new Play())
         {
-            string szFirst = play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "show");
-            Assert.DoesNotContain("objWelcomePack", szFirst);
+            string szFirst = play.Run(Play.TO_MENU[0], Play.TO_MENU[1], "show", "back", "press MenuCanvas.ButtonWelcomePack");
+            Assert.DoesNotContain("objWelcomePack", Play.Shows(szFirst)[0]);
+            Assert.Contains("ButtonWelcomePack not called: its button objWelcomePack is hidden", szFirst);   // not before stage 1 is cleared
 
             ClearStage1(play);
             string[] arr = Play.Shows(play.Run("wait 3", "back", "show", "press MenuCanvas.ButtonWelcomePack",
