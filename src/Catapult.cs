@@ -193,7 +193,7 @@ public class Catapult : MonoBehaviour
                 bubNext.gameObject.SetActive(true);
         }
 
-        if (GameManager.GetGameState() != GameManager.GameState.Ready || bubLoaded == null)
+        if (GameManager.GetGameState() != GameManager.GameState.Ready || bubLoaded == null || FindObjectOfType<SOLVITIX.Popup>() != null)
         {
             bDrawLine = false;
             return;
