@@ -272,11 +272,11 @@ public class Catapult : MonoBehaviour
             }
         }
 
-        if (SkillManager.Instance.GetIsSkill())
-            SkillManager.Instance.ResetSkill();
-
         GameManager.ChangeState(GameManager.GameState.BubbleProcess);
         yield return StartCoroutine(BubbleManager.Instance.ShotProcess(bubShot_, nSnap_, nContact_, nSkillCode_));
+
+        if (SkillManager.Instance.GetIsSkill())
+            SkillManager.Instance.ResetSkill();
     }
     #endregion
 }
