@@ -13,7 +13,8 @@ public class Graphic : MonoBehaviour
 public class Image : Graphic
 {
     public Sprite sprite;
-    public float fillAmount = 1;
+    float m_fillAmount = 1;
+    public float fillAmount { get => m_fillAmount; set => m_fillAmount = Mathf.Clamp01(value); }
     public override void SetNativeSize() { if (sprite != null) rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height); }
 }
 public class Text : Graphic
