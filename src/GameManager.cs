@@ -117,6 +117,7 @@ public class GameManager : MonoBehaviour
         {
             GameObject.Find("-Map_Background").GetComponent<Image>().sprite = sprBackgroundImage[nBackground_];
         }
+        Sound.PlayBgm(Sound.eType.BG_GAME1 + Stage.GetStageBGM(GlobalData.nCurrentLevel));
 
         PlayerPrefs.SetInt("GameLoading", 1);
 
