@@ -69,7 +69,7 @@ public class MenuRuleTests
             Assert.Contains("PopupDailyBonus", arr[0]);
             Assert.Contains("gold 4500", arr[0]);   // day 3: 1000
             Assert.DoesNotContain("objComplet", arr[1]);
-            Assert.Equal(4, arr[1].Split("textValue \"0/").Length - 1);   // three new daily quests (and the mission), none begun
+            Assert.Equal(3, arr[1].Split("textValue \"0/").Length - 1);   // three new daily quests, none begun
             Assert.DoesNotContain("objCheck", arr[2]);   // no ad watched today
             Assert.Contains("objButtonOn", arr[2]);
 

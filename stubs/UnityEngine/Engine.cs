@@ -271,8 +271,8 @@ public static class Engine
             return Activator.CreateInstance(t);
         return null;
     }
-    // a blank child made for an owner's field (an array element is one of its own): it stands for the prefab's part, so no other field takes it
-    static Transform Blank(string szName, Component owner) { var t = owner.transform.aKids.FirstOrDefault(k => k.go.name == szName && !k.go.bBlank) ?? NewChild(szName, owner.transform, false); t.go.bBlank = true; return t; }
+    // a blank child made for an owner's field (an array element is one of its own), or the prefab's part of that name at any depth: no other field takes it
+    static Transform Blank(string szName, Component owner) { var t = Tree(owner.go, true).Select(g => g.transform).FirstOrDefault(k => k != owner.transform && k.go.name == szName && !k.go.bBlank) ?? NewChild(szName, owner.transform, false); t.go.bBlank = true; return t; }
     internal static Object Blank(Type t, string szName) { var o = (Object)Activator.CreateInstance(t, true); o.name = szName; return o; }
 
     // ---- Instantiate
