@@ -111,10 +111,11 @@ public class GameJobTests
     {
         using (Play play = new Play())
         {
-            Seed(play, 13, 50, 0, 1, 0);
+            Seed(play, 13, 50, 0, 1, 1);
             string sz = play.Run("wait 3", "press MenuCanvas.ButtonStart", "wait 1", "press StageItem#4.ButtonClick", "wait 6", "show", "press ButtonManager.ButtonPause", "press PopupPause.ClickExit", "wait 3",
                 "press StageItem#13.ButtonClick", "wait 6", "show", "press ButtonManager.ButtonItem1", "wait 1", "show",
-                "press ButtonManager.ButtonItem0", "show", "press PopupItemShop.ClickFree", "wait 1", "show");
+                "press ButtonManager.ButtonItem0", "show", "press PopupItemShop.ClickFree", "wait 1", "show",
+                "press ButtonManager.ButtonItem2", "touch 360 800", "release 360 800", "wait 0.5", "show");
             Assert.Contains("txtStage \"5\"", Play.Shows(sz)[0]);
             Assert.Contains("TextNum \"12\"", Play.Shows(sz)[0]);                 // locked below stage 12
             Assert.Contains("txtStage \"14\"", Play.Shows(sz)[1]);
@@ -125,6 +126,8 @@ public class GameJobTests
             Assert.Contains("PopupItemShop [PopupItemShop]", Play.Shows(sz)[3]);    // none left: the item shop
             Assert.DoesNotContain("PopupItemShop", Play.Shows(sz)[4]);             // free through an ad, and used
             Assert.Contains("call Ads.Rewarded.Show", Play.Shows(sz)[4]);
+            Assert.Contains("ef_basic00(Clone)", Play.Shows(sz)[5]);               // the whale pops the board with its own particles
+            Assert.DoesNotContain("ef_combo_string_new2", Play.Shows(sz)[5]);       // and no score over each bubble
             Assert.DoesNotContain("\n! ", sz);
         }
     }
@@ -156,10 +159,11 @@ public class GameJobTests
         using (Play play = new Play())
         {
             string sz = play.Run(Play.Cmds(STAGE2, "press ButtonManager.ButtonSwap", "touch 100 900", "release 100 900", "press ButtonManager.ButtonPause", "show",
-                "wait 3", "press ButtonManager.ButtonPause", "show", "press PopupPause.ClickFX", "press PopupPause.ClickResume", "show",
+                "wait 3", "press ButtonManager.ButtonPause", "touch 360 900", "release 360 900", "wait 1", "show", "press PopupPause.ClickFX", "press PopupPause.ClickResume", "show",
                 "back", "show", "press PopupPause.ClickExit", "wait 3", "show"));
             Assert.DoesNotContain("PopupPause", Play.Shows(sz)[0]);                 // not while the bubble flies
             Assert.Contains("PopupPause [PopupPause]", Play.Shows(sz)[1]);
+            Assert.Contains("shots 3 ", Play.Shows(sz)[1]);                         // a touch under the pause shoots nothing
             Assert.DoesNotContain("PopupPause", Play.Shows(sz)[2]);
             Assert.Contains("PopupPause [PopupPause]", Play.Shows(sz)[3]);          // the back key
             Assert.Contains("StageCanvas [StageCanvas]", Play.Shows(sz)[4]);        // exit to the menu's stage map
@@ -182,9 +186,8 @@ public class GameJobTests
             Assert.Contains("mTextScore \"515\"", szClear);
             Assert.Contains("mTextGold \"x30\"", szClear);
             Assert.Contains("gold 3530  score 515  shots 0 ", szClear);          // remaining shots went to the clear-shoot
-            Assert.Contains("    mSuccessStars0\n", szClear);                   // 515: one star
-            Assert.Contains("    mFailStars1\n    mFailStars2\n", szClear);
-            Assert.DoesNotContain("mSuccessStars1", szClear);
+            Assert.Contains("    mSuccessStars0\n    mSuccessStars1\n    mSuccessStars2\n", szClear);   // 515, stage 1's only clear: three stars
+            Assert.DoesNotContain("mFailStars", szClear);
             Assert.Contains("objButtonNext", szClear);
             Assert.Contains("PopupQuest [PopupQuest]", Play.Shows(sz)[1]);
             Assert.Contains("shots 20  rescue 2/2", Play.Shows(sz)[2]);                // retry: the stage again

@@ -129,8 +129,8 @@ public class GameRuleTests
         Board(TOP);
         Stage.SetScore(1, 0);
         User.GOLD = 0;
-        // stage 1: one star from 500, two from 1500, three from 3000; the first clear pays 30 gold
-        int[][] arrCases = { new[] { 1600, 2, 1600, 30 }, new[] { 600, 1, 1600, 30 }, new[] { 3200, 3, 3200, 30 } };
+        // stage 1: one star from 300, two from 400, three from 500; the first clear pays 30 gold
+        int[][] arrCases = { new[] { 450, 2, 450, 30 }, new[] { 350, 1, 450, 30 }, new[] { 520, 3, 520, 30 } };
         foreach (int[] arr in arrCases)
         {
             PopupStageClear popup = Popup.Make<PopupStageClear>("PopupStageClear");

@@ -29,7 +29,7 @@ public class StageJobTests
                 "press StageItem#1.ButtonClick", "wait 0.3", "show", "wait 5", "show" }).ToArray()));
             Assert.Contains("StageCanvas", arr[0]);
             Assert.Contains("textChapter \"CHAPTER 1\"", arr[0]);
-            Assert.Contains("textClearPercent \"3% CLEAR\"", arr[0]);   // stage 1: 515 points, one star of 30
+            Assert.Contains("textClearPercent \"10% CLEAR\"", arr[0]);   // stage 1: 515 points, three stars of 30
             Assert.DoesNotContain("CHAPTER 3", arr[0]);
             Assert.Contains("textChapter \"CHAPTER 3\"", arr[1]);
             Assert.DoesNotContain("StageCanvas", arr[2]);
