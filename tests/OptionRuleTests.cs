@@ -1,13 +1,26 @@
 using SOLVITIX;
+using UnityEngine;
 using Xunit;
 
-// The rules that jobs 10 and 15 rest on: coupon use, stars and the stage lock.
+// The rules that jobs 9, 10 and 15 rest on: one sound manager, coupon use, stars and the stage lock.
 [Collection("Engine")]
 public class OptionRuleTests
 {
     public OptionRuleTests()
     {
         RuleSave.Init();
+    }
+
+    [Fact]
+    public void ASecondSoundManagerGoesAndTheMusicPlaysOn()
+    {
+        Engine.Reset();
+        SndMgr sndMgr = Singleton<SndMgr>.Instance;
+        sndMgr.PlayBgm("Sound/bgm_title_main");
+        new GameObject("SndMgr").AddComponent<SndMgr>();             // as a scene holding one too would bring
+        Engine.Step();
+        Assert.Same(sndMgr, Singleton<SndMgr>.Instance);
+        Assert.True(sndMgr.IsPlayingBgm("Sound/bgm_title_main"));
     }
 
     [Fact]

@@ -349,7 +349,8 @@ namespace SOLVITIX
                 {
                     using (AndroidJavaObject objFile = mActivity.Call<AndroidJavaObject>("getExternalFilesDir", null))
                     {
-                        PersistentDataPath = objFile.Call<string>("getAbsolutePath");
+                        if (objFile != null)
+                            PersistentDataPath = objFile.Call<string>("getAbsolutePath");
                     }
                 }
             }

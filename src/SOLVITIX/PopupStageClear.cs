@@ -271,7 +271,7 @@ namespace SOLVITIX
                 int seconds = (int)(interval / 1000 % 60);
                 int hours = 0;
 
-                if (minutes > 60)
+                if (minutes >= 60)
                 {
                     hours = minutes / 60;
                     minutes %= 60;

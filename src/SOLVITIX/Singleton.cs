@@ -51,7 +51,7 @@ namespace SOLVITIX {
             StopAllCoroutines();
             CancelInvoke();
 
-            if (mIsQuit) return;
+            if (mIsQuit || mInst != this) return;
 
             mInst = null;
 

@@ -387,7 +387,7 @@ namespace SOLVITIX {
                         if (index >= 0) name= name.Remove(index);
                         clip.name           = name;
 
-                        mAudioClips[CLIP_EXTERNAL].Add(_filepath, clip);
+                        mAudioClips[CLIP_EXTERNAL][_filepath] = clip;
                         Play(_type, clip, _volume, _loop);
                     }
 
@@ -404,11 +404,12 @@ namespace SOLVITIX {
         */
         public bool IsPlayingBgm(string _filepath)
         {
-            if (!mAudioClips[TYPE_BGM].ContainsKey(_filepath)) return false;
-            if (mAudioClips[TYPE_BGM][_filepath] == null) return false;
+            byte clip           = mAudioClips[CLIP_RES].ContainsKey(_filepath) ? CLIP_RES : CLIP_EXTERNAL;
+            if (!mAudioClips[clip].ContainsKey(_filepath)) return false;
+            if (mAudioClips[clip][_filepath] == null) return false;
 
             AudioSource source  = null;
-            string name         = mAudioClips[TYPE_BGM][_filepath].name;
+            string name         = mAudioClips[clip][_filepath].name;
 
             for (var i = 0; i < mAudioSources[TYPE_BGM].Count; i++)
             {

@@ -68,6 +68,8 @@ namespace SOLVITIX
 				Save();
 			else
 				SAVE_DATA = JsonUtility.FromJson<Data>(strData);
+			if(SAVE_DATA.save_score.Length < MAX_CNT)
+				System.Array.Resize(ref SAVE_DATA.save_score, MAX_CNT);
 		}
 
 		public static string SaveDataToString()
@@ -80,6 +82,8 @@ namespace SOLVITIX
 			if(!string.IsNullOrEmpty(_json))
 			{
 				SAVE_DATA = JsonUtility.FromJson<Data>(_json);
+				if(SAVE_DATA.save_score.Length < MAX_CNT)
+					System.Array.Resize(ref SAVE_DATA.save_score, MAX_CNT);
 				Save();
 			}
 		}
@@ -164,7 +168,7 @@ namespace SOLVITIX
 
 		public static int GetStageBG(int _nIndex)
 		{
-			if(_nIndex <= 0 || _nIndex >= MAX_CNT)
+			if(_nIndex <= 0 || _nIndex > MAX_CNT)
 				return 0;
 
 			return GetBook(_nIndex).BG_ID;
@@ -172,7 +176,7 @@ namespace SOLVITIX
 
 		public static int GetStageBGM(int _nIndex)
 		{
-			if(_nIndex <= 0 || _nIndex >= MAX_CNT)
+			if(_nIndex <= 0 || _nIndex > MAX_CNT)
 				return 0;
 
 			return GetBook(_nIndex).BGM_ID;
@@ -180,7 +184,7 @@ namespace SOLVITIX
 
 		public static int GetStageStarScore(int _nIndex, int _nStar)
 		{
-			if(_nIndex <= 0 || _nIndex >= MAX_CNT)
+			if(_nIndex <= 0 || _nIndex > MAX_CNT)
 				return _nStar;
 
 			Book book = GetBook(_nIndex);
