@@ -85,6 +85,7 @@ public class AdsManager : Singleton<AdsManager>
         {
             Action action = actionInterstitialClose;
             actionInterstitialClose = null;
+            adInterstitial.Destroy();
             LoadInterstitial();
             if (action != null)
                 action();
@@ -124,6 +125,7 @@ public class AdsManager : Singleton<AdsManager>
             Action action = bRewarded ? actionReward : null;
             actionReward = null;
             bRewarded = false;
+            adRewardVideo.Destroy();
             LoadRewardVideo();
             if (action != null)
                 action();

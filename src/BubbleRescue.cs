@@ -61,7 +61,7 @@ public class BubbleRescue : Bubble
 
         ScoreManager.Instance.AddScoreObject(ScoreManager.Instance.IncreaseScore(_PopType), transform.position);
 
-        if (GetRescuePopCount() == 0)
+        if (_PopType == BubblePopType.Pop && GetRescuePopCount() == 0)
             PlaySoundRescuePop();
 
         if (_PopType == BubblePopType.Pop)

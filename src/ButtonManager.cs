@@ -32,7 +32,7 @@ public class ButtonManager : MonoBehaviour
 
     public static bool IsInstance()
     {
-        return s_Instance ? false : true;
+        return s_Instance ? true : false;
     }
 
     public void InitInstance()

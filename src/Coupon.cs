@@ -138,6 +138,8 @@ public class Coupon
 
     public static void UseCoupon(string _szCouponCode)
     {
+        if (SAVE_DATA.nInputCount >= SAVE_DATA.szCoupon.Length)
+            System.Array.Resize(ref SAVE_DATA.szCoupon, SAVE_DATA.nInputCount + 1);
         SAVE_DATA.szCoupon[SAVE_DATA.nInputCount] = _szCouponCode;
         SAVE_DATA.nInputCount++;
 

@@ -131,6 +131,7 @@ public class LoadingCanvas : MonoBehaviour
 		}
 		else
 		{
+			szNextSceneName = _szNextScene;
 			SceneManager.LoadScene("Loading");
 		}
 	}

@@ -38,7 +38,7 @@ public class ParticleManager : MonoBehaviour
 
     public static bool IsInstance()
     {
-        return s_Instance ? false : true;
+        return s_Instance ? true : false;
     }
 
     public void InitInstance()

@@ -37,7 +37,7 @@ public class PlayerManager : MonoBehaviour
 
     public static bool IsInstance()
     {
-        return s_Instance ? false : true;
+        return s_Instance ? true : false;
     }
 
     public void InitInstance()

@@ -109,7 +109,7 @@ public class PopupDailyBonus : SOLVITIX.Popup
 			case 7:
 				UserAddItem( eGiftDay7_1, nCountDay7_1 );
 				UserAddItem( eGiftDay7_2, nCountDay7_2 );
-				UserAddItem( eGiftDay7_3, nCountDay7_2 );
+				UserAddItem( eGiftDay7_3, nCountDay7_3 );
 
 				if ( Costume.GetAllCostume() )
 				{

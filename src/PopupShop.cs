@@ -130,6 +130,7 @@ public class PopupShop : SOLVITIX.Popup
             Item.AddCnt(Item.eItem.ITEM1, (int)Balance.GetVaule(Balance.eType.ADS_FREE_ITEM));
             Item.AddCnt(Item.eItem.ITEM2, (int)Balance.GetVaule(Balance.eType.ADS_FREE_ITEM));
             Item.AddCnt(Item.eItem.ITEM3, (int)Balance.GetVaule(Balance.eType.ADS_FREE_ITEM));
+            Item.Save();
         }
         );
     }

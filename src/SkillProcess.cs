@@ -36,7 +36,7 @@ public class SkillProcess : MonoBehaviour
     #region Ready
 
     // Function - Instance
-    public static bool IsInstance() { return (s_Instance) ? false : true; }
+    public static bool IsInstance() { return (s_Instance) ? true : false; }
     public void InitInstance()
     {
         if (s_Instance == null)
@@ -75,10 +75,6 @@ public class SkillProcess : MonoBehaviour
     // Function - Process
     public static void StartSkillProcess(int _nSkillCode, int _nRow, int _nCol)
     {
-        if (_nSkillCode != 10010)
-        {
-            nSkillCount++;
-        }
         switch (_nSkillCode)
         {
             // Red
@@ -240,6 +236,7 @@ public class SkillProcess : MonoBehaviour
 
     IEnumerator SkillEffectCoroutine(Vector3 _vPosition, GameObject _objSkillEffect, Transform _TransformParent, float _fDelay)
     {
+        nSkillCount++;
         yield return new WaitForSeconds(_fDelay);
         GameObject objSkill_ = (GameObject)Instantiate(_objSkillEffect, _TransformParent);
         objSkill_.transform.localScale = Vector3.one;
@@ -260,6 +257,7 @@ public class SkillProcess : MonoBehaviour
 
     IEnumerator SkillEffectCoroutineGreen(Vector3 _vLocalPosition, GameObject _objSkillEffect, Transform _TransformParent, float _fDelay)
     {
+        nSkillCount++;
         yield return new WaitForSeconds(_fDelay);
         GameObject objSkill_ = (GameObject)Instantiate(_objSkillEffect, _TransformParent);
         objSkill_.transform.localScale = Vector3.one;
@@ -494,7 +492,6 @@ public class SkillProcess : MonoBehaviour
         if (_nCount % 2 == 0)
         {
             SkillSpear_10101(_nRow, _nCol, GlobalData.nSkillRangeMarlin2, 0, _fTimeStart + (_nCount * _fTimeGap), 0.1f);
-            Instance.SkillEffect(_nRow, _nCol, SkillManager.SkillColor.Blue, _fTimeStart + (_nCount * _fTimeGap));
             ParticleManager.Instance.ParticleSkillBlueSlashStart(_nRow, _nCol, _fTimeStart + (_nCount * _fTimeGap));
         }
 

@@ -153,7 +153,7 @@ public class StageCanvas : MonoBehaviour
                 int nSecond = (int)((lBalance - lDelta) / 1000 % 60);
                 int nHour = 0;
 
-                if (nMinute > 60)
+                if (nMinute >= 60)
                 {
                     nHour = nMinute / 60;
                     nMinute = nMinute % 60;
@@ -213,7 +213,7 @@ public class StageCanvas : MonoBehaviour
         CreateChapter(nUserChapter);
         CreateChapter(nUserChapter + 1);
         nShowCahpter = nUserChapter;
-        objBackgroundScroll.transform.localPosition += new Vector3(-nUserChapter * fBackgroundScrollForce, 0f, 0f);
+        objBackgroundScroll.transform.localPosition = new Vector3(-nUserChapter * fBackgroundScrollForce, objBackgroundScroll.transform.localPosition.y, objBackgroundScroll.transform.localPosition.z);
         objBackgroundScroll.transform.localScale = vBackgroundScrollScale;
         objStageChapter.transform.localPosition = new Vector3(-800f * nShowCahpter, 0f, 0f);
 
@@ -435,6 +435,7 @@ public class StageCanvas : MonoBehaviour
         if (bAdsShow)
         {
             yield return StartCoroutine(ADSRoutine());
+            bPiecePopup = false;
         }
     }
     IEnumerator ADSRoutine()

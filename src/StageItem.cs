@@ -80,9 +80,9 @@ public class StageItem : MonoBehaviour
     }
     public void ButtonClick()
     {
-        Sound.StopBgm(Sound.eType.BG_STAGE_SELECT);
         if (bEnable == false)
             return;
+        Sound.StopBgm(Sound.eType.BG_STAGE_SELECT);
 
         actionClick(nStageNumber);
     }

@@ -18,7 +18,7 @@ public class UIUpdaterCatapult : MonoBehaviour
 
     static public bool IsInstance()
     {
-        return (s_Instance) ? false : true;
+        return (s_Instance) ? true : false;
     }
 
     public void InitInstance()

@@ -41,7 +41,7 @@ public class UIUpdaterTop : MonoBehaviour
 
         fTempFillAmount *= 0.9f;
 
-        if (ScoreManager.Instance.GetCurrentScore() > nStarScore[2])
+        if (ScoreManager.Instance.GetCurrentScore() >= nStarScore[2])
         {
             fTempFillAmount = 1f;
         }

@@ -176,6 +176,25 @@ public class GameRuleTests
     }
 
     [Fact]
+    public void ASkillHoldsTheTurnJustWhileItsEffectsPlay()
+    {
+        foreach (int nCode in new[] { 10101, 11111 })                      // the eel-spear's many effects, the whale's none
+        {
+            Board(TOP + "Red Red Red Red Red Red Red Red Red");
+            SkillProcess.StartSkillProcess(nCode, 1, 4);
+            Assert.Equal(nCode == 10101, SkillProcess.Instance.GetSkillCount() > 0);
+            int nMin = 0;
+            for (int i = 0; i < 300; i++)
+            {
+                Engine.Step();
+                nMin = Math.Min(nMin, SkillProcess.Instance.GetSkillCount());
+            }
+            Assert.Equal(0, nMin);
+            Assert.Equal(0, SkillProcess.Instance.GetSkillCount());    // all ended: the turn is not held
+        }
+    }
+
+    [Fact]
     public void GrayBreaksBesideAPopChangeTurnsOctopusInksItsNeighbours()
     {
         Board(TOP + "Red Red Gray . . . Change . Yellow");

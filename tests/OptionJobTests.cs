@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using Xunit;
 
 // Jobs 9-14: options, coupon, cloud save, achievements, share and more games, exit.
@@ -48,6 +49,13 @@ public class OptionJobTests
             Assert.Contains("PopupCouponReward", arr[1]);
             Assert.Contains("textCount \"x500\"", arr[1]);
             Assert.Contains("gold 4000", arr[1]);
+
+            // a save made when the table held one coupon: the next code is still taken and kept
+            play.Edit("coupon_save.dat", d => { d["szCoupon"] = new JsonArray("WHALE2024"); d["nInputCount"] = 1; });
+            string sz = play.Run("wait 4", "press MenuCanvas.ButtonOption", "press PopupOption.ClickCoupon", "type BUBBLEFUN", "press PopupCoupon.ClickOK", "show");
+            Assert.Contains("PopupCouponReward", Play.Shows(sz)[0]);
+            Assert.Contains("gold 4300", Play.Shows(sz)[0]);
+            Assert.Equal("BUBBLEFUN", (string)play.Saved("coupon_save.dat")["szCoupon"][1]);
         }
     }
 

@@ -70,6 +70,7 @@ namespace GoogleMobileAds.Api
             if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
         }
         protected virtual void Watched() { }
+        public void Destroy() { Engine.Calls.Add("Ads." + Kind + ".Destroy " + szUnitId); }
     }
 
     public class InterstitialAd : FullScreenAd
