@@ -1,4 +1,4 @@
-// Stands in for Unity's player loop: scenes, lifecycle messages, coroutines, Destroy, Time and Input (plus the contract's Engine API).
+// Stands in for Unity's player loop: scenes, lifecycle messages, coroutines, Destroy, Time and Input (plus the Engine API that the host and tests drive).
 using System;
 using System.Collections;
 using System.Collections.Generic;
