@@ -10,10 +10,10 @@ public enum LoadSceneMode { Single, Additive }
 
 public struct Scene
 {
-    internal SceneData d;
-    public bool isLoaded => d != null && d.bLoaded;
-    public int handle => d?.nHandle ?? 0;
-    public override bool Equals(object o) => o is Scene s && s.d == d;
+    internal SceneData sd;
+    public bool isLoaded => sd != null && sd.bLoaded;
+    public int handle => sd?.nHandle ?? 0;
+    public override bool Equals(object o) => o is Scene s && s.sd == sd;
     public override int GetHashCode() => handle;
 }
 
@@ -21,11 +21,11 @@ public struct Scene
 // allowSceneActivation == false sits at progress 0.9 and holds back the ops behind it.
 public static class SceneManager
 {
-    public static Scene GetSceneByName(string s) => new Scene { d = Engine.aScenes.FirstOrDefault(x => x.szName == s) };
+    public static Scene GetSceneByName(string s) => new Scene { sd = Engine.aScenes.FirstOrDefault(x => x.szName == s) };
     public static bool SetActiveScene(Scene s)
     {
         if (!s.isLoaded) return false;
-        Engine.sdActive = s.d;
+        Engine.sdActive = s.sd;
         return true;
     }
     public static void LoadScene(string s) => LoadSceneAsync(s, LoadSceneMode.Single);
