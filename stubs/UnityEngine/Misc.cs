@@ -80,7 +80,7 @@ public static class PlayerPrefs
     }
     internal static string szPath;
     static Store st;
-    static Store S
+    static Store Current
     {
         get
         {
@@ -91,16 +91,16 @@ public static class PlayerPrefs
     }
     static void Put<T>(Dictionary<string, T> d, string k, T v)
     {
-        var s = S;
+        var s = Current;
         s.ints.Remove(k); s.floats.Remove(k); s.strings.Remove(k);
         d[k] = v;
         Save();
     }
-    public static int GetInt(string k, int d = 0) => S.ints.TryGetValue(k, out var v) ? v : d;
-    public static string GetString(string k, string d = "") => S.strings.TryGetValue(k, out var v) ? v : d;
-    public static void SetInt(string k, int v) => Put(S.ints, k, v);
-    public static void SetString(string k, string v) => Put(S.strings, k, v ?? "");
-    public static void Save() { var s = S; File.WriteAllText(szPath, JsonSerializer.Serialize(s, new JsonSerializerOptions { WriteIndented = true })); }
+    public static int GetInt(string k, int d = 0) => Current.ints.TryGetValue(k, out var v) ? v : d;
+    public static string GetString(string k, string d = "") => Current.strings.TryGetValue(k, out var v) ? v : d;
+    public static void SetInt(string k, int v) => Put(Current.ints, k, v);
+    public static void SetString(string k, string v) => Put(Current.strings, k, v ?? "");
+    public static void Save() { var s = Current; File.WriteAllText(szPath, JsonSerializer.Serialize(s, new JsonSerializerOptions { WriteIndented = true })); }
 }
 
 // Loads from Engine.ResourcesRoot: <path>.prefab descriptions as prefab templates, text files as TextAssets,
