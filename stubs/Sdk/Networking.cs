@@ -108,17 +108,17 @@ namespace UnityEngine
 {
     public class WWW : CustomYieldInstruction, IDisposable
     {
-        private readonly Networking.WebFetch www;
+        private readonly Networking.WebFetch fetch;
 
-        public WWW(string url) { www = new Networking.WebFetch(url); }
-        public override bool keepWaiting { get { return !www.bDone; } }
-        public bool isDone { get { return www.bDone; } }
+        public WWW(string url) { fetch = new Networking.WebFetch(url); }
+        public override bool keepWaiting { get { return !fetch.bDone; } }
+        public bool isDone { get { return fetch.bDone; } }
 
-        public string error { get { return isDone ? www.szError : null; } }
+        public string error { get { return isDone ? fetch.szError : null; } }
 
         public AudioClip GetAudioClip()
         {
-            if (!isDone || www.szError != null || www.data == null || www.data.Length == 0) return null;
+            if (!isDone || fetch.szError != null || fetch.data == null || fetch.data.Length == 0) return null;
             return new AudioClip();
         }
 
