@@ -37,8 +37,7 @@ public class Object
     public static Object Instantiate(Object o, Transform parent) => Engine.Clone(o, parent, false);
     public static Object Instantiate(Object o, Vector3 pos, Quaternion rot, Transform parent)
     {
-        Object r = Engine.Clone(o, parent, true, true, pos, rot);
-        return r;
+        return Engine.Clone(o, parent, true, true, pos, rot);
     }
     public static T Instantiate<T>(T o) where T : Object => (T)Instantiate((Object)o);
     public static T Instantiate<T>(T o, Transform parent) where T : Object => (T)Instantiate((Object)o, parent);
