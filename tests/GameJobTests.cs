@@ -42,7 +42,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void Job18_PlayAStage()
+    public void PlayAStage()
     {
         using (Play play = new Play())
         {
@@ -63,7 +63,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void Job19_Swap()
+    public void Swap()
     {
         using (Play play = new Play())
         {
@@ -83,7 +83,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void Job20_Skills()
+    public void Skills()
     {
         using (Play play = new Play())
         {
@@ -110,7 +110,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void Job21_Items()
+    public void Items()
     {
         using (Play play = new Play())
         {
@@ -138,7 +138,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void Job22_SpecialBubbles()
+    public void SpecialBubbles()
     {
         using (Play play = new Play())
         {
@@ -156,7 +156,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void Job23_Pause()
+    public void Pause()
     {
         using (Play play = new Play())
         {
@@ -177,7 +177,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void Job24_StageClear()
+    public void StageClear()
     {
         using (Play play = new Play())
         {
@@ -205,7 +205,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void Job25_GameOverAndContinue()
+    public void GameOverAndContinue()
     {
         using (Play play = new Play())
         {
@@ -232,7 +232,7 @@ public class GameJobTests
     }
 
     [Fact]
-    public void Job26_Tutorial()
+    public void Tutorial()
     {
         using (Play play = new Play())
         {

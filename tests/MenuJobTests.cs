@@ -53,7 +53,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job02_WelcomeGiftOnFirstMenuVisitOnly()
+    public void WelcomeGiftOnFirstMenuVisitOnly()
     {
         using (Play play = new Play())
         {
@@ -69,7 +69,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job03_DailyBonusOncePerDayAfterFirstClear()
+    public void DailyBonusOncePerDayAfterFirstClear()
     {
         using (Play play = new Play())
         {
@@ -89,7 +89,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job04_QuestClaimedOnlyWhenComplete()
+    public void QuestClaimedOnlyWhenComplete()
     {
         using (Play play = new Play())
         {
@@ -121,7 +121,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job05_ShopSellsThroughBillingAndAds()
+    public void ShopSellsThroughBillingAndAds()
     {
         using (Play play = new Play())
         {
@@ -148,7 +148,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job06_NoAdsPurchaseKeepsBannersUntilPaid()
+    public void NoAdsPurchaseKeepsBannersUntilPaid()
     {
         using (Play play = new Play())
         {
@@ -167,7 +167,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job07_AdRewardsOneAtATimeWithAWait()
+    public void AdRewardsOneAtATimeWithAWait()
     {
         using (Play play = new Play())
         {
@@ -188,7 +188,7 @@ public class MenuJobTests
     }
 
     [Fact]
-    public void Job08_WelcomePackAfterFirstClear()
+    public void WelcomePackAfterFirstClear()
     {
         using (Play play = new Play())
         {

@@ -11,7 +11,7 @@ public class OptionJobTests
     static readonly string[] TO_OPTION = { "press AppStart.ButtonAllCheck", "wait 4", "back", "press MenuCanvas.ButtonOption" };
 
     [Fact]
-    public void Job09_OptionsSoundLanguageHelpAndSupport()
+    public void OptionsSoundLanguageHelpAndSupport()
     {
         using (Play play = new Play())
         {
@@ -36,7 +36,7 @@ public class OptionJobTests
     }
 
     [Fact]
-    public void Job10_CouponEmptyRefusedThenValidCodeRewards()
+    public void CouponEmptyRefusedThenValidCodeRewards()
     {
         using (Play play = new Play())
         {
@@ -60,7 +60,7 @@ public class OptionJobTests
     }
 
     [Fact]
-    public void Job11_SignInCloudSaveAndLoad()
+    public void SignInCloudSaveAndLoad()
     {
         using (Play play = new Play())
         {
@@ -85,7 +85,7 @@ public class OptionJobTests
     }
 
     [Fact]
-    public void Job12_AchievementsRankingAndScoreReport()
+    public void AchievementsRankingAndScoreReport()
     {
         using (Play play = new Play())
         {
@@ -101,7 +101,7 @@ public class OptionJobTests
     }
 
     [Fact]
-    public void Job13_ShareMoreGamesAndRewardPopup()
+    public void ShareMoreGamesAndRewardPopup()
     {
         using (Play play = new Play())
         {
@@ -134,7 +134,7 @@ public class OptionJobTests
     }
 
     [Fact]
-    public void Job14_BackKeyClosesPopupsThenExitAsks()
+    public void BackKeyClosesPopupsThenExitAsks()
     {
         using (Play play = new Play())
         {

@@ -16,7 +16,7 @@ public class StageJobTests
     static readonly string[] TO_STAGES = { "wait 4", "back", "press MenuCanvas.ButtonStart", "wait 1", "show" };
 
     [Fact]
-    public void Job15_ChooseStageLockedOnesStayShut()
+    public void ChooseStageLockedOnesStayShut()
     {
         using (Play play = Cleared(out string szFirst))
         {
@@ -42,7 +42,7 @@ public class StageJobTests
     }
 
     [Fact]
-    public void Job16_CollectionBuyWithGoldAndWearCostume()
+    public void CollectionBuyWithGoldAndWearCostume()
     {
         using (Play play = Cleared(out _))
         {
@@ -69,7 +69,7 @@ public class StageJobTests
     }
 
     [Fact]
-    public void Job17_TimeGiftBoxOnceThenTimerRuns()
+    public void TimeGiftBoxOnceThenTimerRuns()
     {
         using (Play play = Cleared(out _))
         {
@@ -89,7 +89,7 @@ public class StageJobTests
     }
 
     [Fact]
-    public void Job27_SpreadsheetDownloadAndError()
+    public void SpreadsheetDownloadAndError()
     {
         using (Play play = new Play())
         {

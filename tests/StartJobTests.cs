@@ -4,7 +4,7 @@ using Xunit;
 public class StartJobTests
 {
     [Fact]
-    public void Job01_TermsAcceptedOnceThenMenu()
+    public void TermsAcceptedOnceThenMenu()
     {
         using (Play play = new Play())
         {
