@@ -6,7 +6,7 @@ using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Jobs 18-26: in game, driven through the start program with typed commands.
+// In game, driven through the start program with typed commands.
 public class GameJobTests
 {
     // From the terms to stage 1 (opening, then the tutorial's talks tapped through to its shot).

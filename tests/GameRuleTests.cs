@@ -10,7 +10,7 @@ using Xunit;
 [CollectionDefinition("Engine", DisableParallelization = true)]
 public class EngineCollection { }
 
-// The rules jobs 18, 22 and 24 rest on, in the game scene run in-process: grid matching and dropping,
+// The rules that playing a stage, special bubbles and the stage clear rest on, in the game scene run in-process: grid matching and dropping,
 // plus/minus and blackhole bubbles, stars at clear.
 [Collection("Engine")]
 public class GameRuleTests

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-// Jobs 2-8 through the start program: welcome gift, daily bonus, quests, shop, no ads, ads rewards, welcome pack.
+// Through the start program: welcome gift, daily bonus, quests, shop, no ads, ads rewards, welcome pack.
 // A paid purchase runs in-process, so these run one at a time with the in-process tests.
 [Collection("Engine")]
 public class MenuJobTests

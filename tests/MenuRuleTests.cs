@@ -18,7 +18,7 @@ static class RuleSave
     public static void Init() { }
 }
 
-// The rules that jobs 3, 4 and 7 rest on: quest progress, the daily reset, the data tables' CSV.
+// The rules that the daily bonus, quests and ad rewards rest on: quest progress, the daily reset, the data tables' CSV.
 [Collection("Engine")]
 public class MenuRuleTests
 {

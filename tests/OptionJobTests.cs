@@ -4,7 +4,7 @@ using System.Text.Json;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// Jobs 9-14: options, coupon, cloud save, achievements, share and more games, exit.
+// Options, coupon, cloud save, achievements, share and more games, exit.
 public class OptionJobTests
 {
     // Accept the terms, close the welcome gift (back) and open the options.

@@ -2,7 +2,7 @@ using SOLVITIX;
 using UnityEngine;
 using Xunit;
 
-// The rules that jobs 9, 10 and 15 rest on: one sound manager, coupon use, stars and the stage lock.
+// The rules that options, coupons and choosing a stage rest on: one sound manager, coupon use, stars and the stage lock.
 [Collection("Engine")]
 public class OptionRuleTests
 {

@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-// Jobs 15-17 (stage select, collection, gift box) and 27 (spreadsheet download).
+// Stage select, collection and gift box, and the spreadsheet download.
 public class StageJobTests
 {
     // A new player clears stage 1, then starts again: the menu (back closes the daily bonus) and the stage select.

@@ -1,6 +1,6 @@
 using Xunit;
 
-// Job 1: the terms, accepted once, then the menu.
+// The terms, accepted once, then the menu.
 public class StartJobTests
 {
     [Fact]
