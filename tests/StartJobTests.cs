@@ -1,10 +1,10 @@
 using Xunit;
 
-// Job 1: the terms, accepted once, then the menu.
+// The terms, accepted once, then the menu.
 public class StartJobTests
 {
     [Fact]
-    public void Job01_TermsAcceptedOnceThenMenu()
+    public void TermsAcceptedOnceThenMenu()
     {
         using (Play play = new Play())
         {
