@@ -13,8 +13,8 @@ public static class LevelData
     public const string PATH = "Levels/";
 
     static int nLimitCount;
-    static bool[] bSkill = new bool[4];
-    static int[] nSkillGage = new int[4];
+    static bool[] bSkill = new bool[(int)SkillManager.SkillColor.Max];
+    static int[] nSkillGage = new int[(int)SkillManager.SkillColor.Max];
 
     public static List<BubbleType[]> listRows = new List<BubbleType[]>();
 
@@ -30,7 +30,7 @@ public static class LevelData
 
     public static void Parse(string _szText)
     {
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < (int)SkillManager.SkillColor.Max; ++i)
             nSkillGage[i] = 0;
         listRows.Clear();
 
@@ -47,11 +47,11 @@ public static class LevelData
                     nLimitCount = int.Parse(arrToken_[1]);
                     break;
                 case "skill":
-                    for (int i = 0; i < 4; ++i)
+                    for (int i = 0; i < (int)SkillManager.SkillColor.Max; ++i)
                         bSkill[i] = arrToken_[i + 1] != "0";
                     break;
                 case "gage":
-                    for (int i = 0; i < 4; ++i)
+                    for (int i = 0; i < (int)SkillManager.SkillColor.Max; ++i)
                         nSkillGage[i] = int.Parse(arrToken_[i + 1]);
                     break;
                 default:
