@@ -22,7 +22,7 @@ public class GameManager : MonoBehaviour
     private static GameManager s_Instance = null;
     private static GameState eGameState = GameState.Loading;
 
-    public Sprite[] sprBackgroundImage = new Sprite[10];
+    public Sprite[] sprBackgroundImage = new Sprite[(int)BGNum.BGMax];
 
     [SerializeField] PlayerManager playerManager;
     [SerializeField] ScoreManager scoreManager;
