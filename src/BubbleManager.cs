@@ -190,8 +190,7 @@ public class BubbleManager : MonoBehaviour
     // 그리드 밖 버블 (캐터펄트, 클리어슛). prefab 경로를 주면 그것으로 만든다.
     public Bubble MakeBubble(BubbleType _Type, Transform _Parent, Vector3 _vPosition, string _szPath = null)
     {
-        string szPath_ = _szPath ?? GetPrefabPath(_Type);
-        GameObject obj_ = (GameObject)Instantiate(Resources.Load(szPath_), _Parent);
+        GameObject obj_ = (GameObject)Instantiate(Resources.Load(_szPath ?? GetPrefabPath(_Type)), _Parent);
         obj_.SetActive(true);
         Bubble bubble_ = obj_.GetComponent<Bubble>();
         obj_.transform.localScale = Vector3.one;
