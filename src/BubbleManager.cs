@@ -591,7 +591,7 @@ public class BubbleManager : MonoBehaviour
             GameObject objInk_ = BubbleOctopus.GetGameObjectInkEffect();
             if (objInk_ != null)
             {
-                GameObject objEffect_ = (GameObject)Instantiate(objInk_, GlobalData.objGameUIBubbleEffect2.transform);
+                GameObject objEffect_ = Instantiate(objInk_, GlobalData.objGameUIBubbleEffect2.transform);
                 objEffect_.transform.position = bubInk_.transform.position;
                 Destroy(objEffect_, 1f);
             }
