@@ -126,7 +126,7 @@ public class ScoreManager : MonoBehaviour {
 		{
 			GameObject objScoreCurrent		= Instantiate( objScore, _vPosition, transform.rotation ) as GameObject;
 			GameObject objScore2		= objScoreCurrent.transform.Find( "ef_combo_string_new" ).gameObject;
-			ChangeImage( objScore2.transform.Find( "ef_combo_string02" ).gameObject, (int)_nScore/10);
+			ChangeImage( objScore2.transform.Find( "ef_combo_string02" ).gameObject, _nScore/10);
 			ChangeImage( objScore2.transform.Find( "ef_combo_string01" ).gameObject, _nScore%10);
 			objScoreCurrent.transform.SetParent( GlobalData.objGameUIScoreEffect.transform );
 			objScoreCurrent.transform.localScale	= vObjScoreSize;
@@ -139,7 +139,7 @@ public class ScoreManager : MonoBehaviour {
 		{
 			GameObject objScoreCurrent		= Instantiate( objScore3, _vPosition, transform.rotation ) as GameObject;
 			GameObject objScore2		= objScoreCurrent.transform.Find( "ef_combo_string" ).gameObject;
-			int nNumberPlace2	= (int)_nScore/100;
+			int nNumberPlace2	= _nScore/100;
 			ChangeImage( objScore2.transform.Find( "ef_combo_string02" ).gameObject, nNumberPlace2);
 			int nNumberPlace1	= ( _nScore%100 )/10;
 			ChangeImage( objScore2.transform.Find( "ef_combo_string01" ).gameObject, nNumberPlace1);
