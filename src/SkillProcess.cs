@@ -138,9 +138,9 @@ public class SkillProcess : MonoBehaviour
         return nSkillCount;
     }
 
-    public void SetSkillCount(int _nTest)
+    public void SetSkillCount(int _nCount)
     {
-        nSkillCount = _nTest;
+        nSkillCount = _nCount;
     }
 
     IEnumerator SetSkillProcessCount(float _fDelay)
