@@ -82,7 +82,7 @@ public class PlayerManager : MonoBehaviour
         foreach (GameObject obj in objBubbleArray)
         {
             Bubble _Bubble = obj.GetComponent<Bubble>();
-            if ((int)_Bubble.GetBubbleType() >= 11 && (int)_Bubble.GetBubbleType() < 16)
+            if (_Bubble.GetBubbleType() >= BubbleType.RescueRed && _Bubble.GetBubbleType() < BubbleType.RescueMax)
             {
                 nRescueCount++;
             }
